@@ -1,0 +1,16 @@
+namespace SteppyUtils
+{
+    /// <summary>
+    /// Type tags for binary JSON; values persist in data, so never renumber.
+    /// </summary>
+    public enum JSONBinaryTag
+    {
+        Array = 1,
+        Class = 2,
+        Value = 3,
+        IntValue = 4,
+        DoubleValue = 5,
+        BoolValue = 6,
+        FloatValue = 7,
+    }
+}
