@@ -1939,7 +1939,7 @@ public class Game : MonoBehaviour
 		holidayMenu = yodo1Control.HolidayObj.GetComponent<HolidayMenu>();
 
 		//====================DeepLink================================
-		yodo1KTPlaySDKManager.StartDeepLinkNotification(true);
+		yodo1KTPlaySDKManager.StartDeepLinkNotification(true, null);
 	}
 
 	public IEnumerator LoadCharacterAsync()
@@ -3294,7 +3294,7 @@ public class Game : MonoBehaviour
 	{ 
 		get
 		{
-			if (currentWorldType != WorldType.Default)
+			if (currentWorldType != WorldType.City)
 			{
 				return true;
 			}

@@ -150,6 +150,7 @@ public class GlobalReferences : ScriptableObject, ISerializationCallbackReceiver
 	
 	private List<CharacterRarityCollection> characterRarityCollections = new List<CharacterRarityCollection>();
 	public CharacterProperties[] characters;
+	public CharacterProperties moneyBagsCharacter;
 	public ConsumableProperties[] consumables;
 	public ConsumableProperties[] nonConsumables;
 	[InspectorBar]

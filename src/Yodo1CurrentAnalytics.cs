@@ -48,6 +48,13 @@ public class Yodo1CurrentAnalytics
     #region 广告位置事件
     public static string Yodo1Analytics_AD = "Yodo1Analytics_AD";
     public static string Yodo1Analytics_AD_ALL = "Yodo1Analytics_AD_ALL";
+    public static string CLICK = "CLICK";
+    public static string SHOW = "SHOW";
+    public static string SUCCESS = "SUCCESS";
+    public static string Endgame = "Endgame";
+    public static string VideoCoin = "VideoCoin";
+    public static string VideoRevive = "VideoRevive";
+    public static string Interstitial = "Interstitial";
     #endregion
 
     #region 礼包事件
