@@ -1,0 +1,46 @@
+using UnityEngine;
+
+// The badge selector beside the character turntable: the camera frames it from its own position.
+public class BadgeSelectMenu : MonoBehaviour
+{
+	public Vector3 cameraPositionOffset = new Vector3(6, 2, 0);
+	public Vector3 cameraLookatOffset = new Vector3(0, 1, 0);
+	// A badge to open on (e.g. one just won); -1 for none.
+	public int overrideIndex = -1;
+	public bool showFirstAffordable;
+	public int selectedIndex;
+
+	public Vector3 desiredCameraPosition
+	{
+		get { return transform.position + cameraPositionOffset; }
+	}
+
+	public Vector3 desiredCameraLookat
+	{
+		get { return transform.position + cameraLookatOffset; }
+	}
+
+	// Chooses the badge the menu opens on: the override, else the first affordable one when asked,
+	// else the one being worn.
+	public void SortBadgeOrder()
+	{
+		var badges = CharacterBadgeProperty.Instance.badges;
+		selectedIndex = Inventory.Instance.SelectedBadge.Value;
+
+		if (overrideIndex >= 0)
+		{
+			selectedIndex = overrideIndex;
+		}
+		else if (showFirstAffordable)
+		{
+			int affordable = System.Array.FindIndex(badges, b => b.CanAfford);
+			if (affordable >= 0)
+			{
+				selectedIndex = affordable;
+			}
+		}
+
+		showFirstAffordable = false;
+		selectedIndex = badges.Length > 0 ? Mathf.Clamp(selectedIndex, 0, badges.Length - 1) : 0;
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+// The preview of a badge just unlocked, shown on the game-over screen.
+public class BadgeUnlockUI : MonoBehaviour
+{
+	public FontRenderer badgeNameText;
+	public int badgeIndex = -1;
+
+	public void SetBadge(int index)
+	{
+		badgeIndex = index;
+
+		var badges = CharacterBadgeProperty.Instance.badges;
+		if (badgeNameText != null && index >= 0 && index < badges.Length)
+		{
+			badgeNameText.SetActualText(badges[index].name);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+// A menu shown over gameplay without leaving it.
+public enum InGameMenuState
+{
+	None,
+	MissionStand
+}

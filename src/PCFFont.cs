@@ -1,0 +1,37 @@
+using UnityEngine;
+
+// The game's pixel font: the shared materials its text is drawn with, made once.
+public class PCFFont
+{
+	static PCFFont s_instance;
+
+	public static PCFFont Instance
+	{
+		get
+		{
+			if (s_instance == null)
+			{
+				s_instance = new PCFFont();
+			}
+			return s_instance;
+		}
+	}
+
+	public Material sharedMaterial { get; private set; }
+
+	// For text in the world layers (World, Ground, UI_World3D).
+	public Material sharedMaterial_Flyback { get; private set; }
+
+	PCFFont()
+	{
+		sharedMaterial = new Material(Shader.Find("PCFFont"));
+		sharedMaterial_Flyback = new Material(Shader.Find("PCFFont/Flyback"));
+	}
+
+	// Once a frame: the text animations read the game's unscaled clock from the materials.
+	public void Update()
+	{
+		sharedMaterial.SetFloat("_UnscaledTime", Game.unscaledTime);
+		sharedMaterial_Flyback.SetFloat("_UnscaledTime", Game.unscaledTime);
+	}
+}

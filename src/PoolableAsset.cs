@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks a prefab that an AssetPool can hand out and take back.
+public class PoolableAsset : MonoBehaviour
+{
+}

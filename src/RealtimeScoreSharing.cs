@@ -1,0 +1,7 @@
+// Shares the latest score with a live sharing service. There is none here.
+public static class RealtimeScoreSharing
+{
+	public static void UpdateShareData()
+	{
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+// The sticker editor stage: the camera looks at it from cameraOffset while the menu is open.
+public class StickerEditorMenu : MonoBehaviour
+{
+	public Vector3 cameraOffset = new Vector3(5f, 2f, 0f);
+	public bool shouldBeRecording;
+
+	public Vector3 desiredCameraPosition
+	{
+		get { return transform.position + cameraOffset; }
+	}
+
+	public Vector3 desiredCameraLookat
+	{
+		get { return transform.position; }
+	}
+}

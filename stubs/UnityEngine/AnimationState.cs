@@ -1,0 +1,15 @@
+// Stand-in for Unity's UnityEngine.AnimationState: one clip's playback state on an Animation; values are only kept.
+namespace UnityEngine
+{
+	public class AnimationState
+	{
+		public string name;
+		public bool enabled;
+		public float weight;
+		public float speed = 1f;
+		public float time;
+		public float length = 1f; // the clip length is not known here: one second unless set
+
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+	}
+}
