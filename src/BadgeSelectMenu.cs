@@ -43,4 +43,10 @@ public class BadgeSelectMenu : MonoBehaviour
 		showFirstAffordable = false;
 		selectedIndex = badges.Length > 0 ? Mathf.Clamp(selectedIndex, 0, badges.Length - 1) : 0;
 	}
+
+	// Its UI shows while the menu is (partly) in.
+	void Update()
+	{
+		transform.SetChildrenActive(Game.Instance.badgeSelectMenuAmount > 0);
+	}
 }

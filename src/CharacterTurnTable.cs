@@ -87,8 +87,10 @@ public class CharacterTurnTable : MonoBehaviour
 		}
 	}
 
+	// Runs every frame: spins the turntable, and shows its UI while the menu is (partly) in.
 	public void UpdateTurntable()
 	{
+		transform.SetChildrenActive(Game.Instance.characterSelectMenuAmount > 0);
 		float dt = Time.unscaledDeltaTime;
 		spinVelocity = (spinVelocity + gravity.x * dt) * Mathf.Pow(0.9f, dt * 60);
 		spinAngle += spinVelocity * dt;

@@ -4,7 +4,19 @@ using UnityEngine;
 // its {0}, or a text set outright, and how it is drawn.
 public class FontRenderer : MonoBehaviour
 {
-	public TranslationReference translationKey;
+	[SerializeField]
+	TranslationReference m_translationKey;
+
+	// A new translation replaces a text set outright.
+	public TranslationReference translationKey
+	{
+		get { return m_translationKey; }
+		set
+		{
+			m_translationKey = value;
+			actualText = null;
+		}
+	}
 	public int numberToInsert;
 	public string stringToInsert;
 

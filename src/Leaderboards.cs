@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The game's leaderboards. There is no sign-in service on this build, so the player is never
-// authenticated; scores are kept here, the best one per board.
+// The game's leaderboards, over the platform's game service (Unity's Social API). There is no
+// sign-in service on this build, so the player is never authenticated and nothing is reported;
+// the best score per board is kept here.
 public static class Leaderboards
 {
 	public const string Scores = "leaderboard.scores";
@@ -12,7 +13,7 @@ public static class Leaderboards
 
 	public static bool IsAuthenticated
 	{
-		get { return false; }
+		get { return Social.localUser.authenticated; }
 	}
 
 	public static void Initialize()
@@ -22,7 +23,7 @@ public static class Leaderboards
 
 	public static void AttemptLogin()
 	{
-		Debug.Log("Leaderboards: no sign-in service, not authenticated");
+		Social.localUser.Authenticate(success => Debug.Log("Leaderboards: " + (success ? "signed in" : "not signed in")));
 	}
 
 	// The game offers the sign-in once; it is recorded as tried.
@@ -34,7 +35,11 @@ public static class Leaderboards
 
 	public static void ShowUI()
 	{
-		if (!IsAuthenticated)
+		if (IsAuthenticated)
+		{
+			Social.ShowLeaderboardUI();
+		}
+		else
 		{
 			AttemptLogin();
 		}
@@ -46,6 +51,11 @@ public static class Leaderboards
 		if (!bestScores.TryGetValue(board, out best) || score > best)
 		{
 			bestScores[board] = score;
+		}
+
+		if (IsAuthenticated)
+		{
+			Social.ReportScore(score, board, null);
 		}
 	}
 

@@ -1,8 +1,9 @@
-// The top-level screen the game is on. Menu is the default.
+// The top-level screen the game is on. Gameplay, the road with the player ready to step, is where
+// the game starts.
 public enum MenuState
 {
-	Menu,
 	Gameplay,
+	Menu,
 	InGame,
 	Paused,
 	CharacterSelect,

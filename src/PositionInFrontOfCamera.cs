@@ -60,6 +60,20 @@ public class PositionInFrontOfCamera : MonoBehaviour
 		return state.pos + offset;
 	}
 
+	// Game places every one of these each time the camera moves.
+	void Awake()
+	{
+		Game.Instance.positionInFrontOfCameras.AddUnique(this);
+	}
+
+	void OnDestroy()
+	{
+		if (Game.Instance != null)
+		{
+			Game.Instance.positionInFrontOfCameras.Remove(this);
+		}
+	}
+
 	public void UpdateTransform()
 	{
 		var cam = MainCamera.InstanceTransform;

@@ -15,4 +15,10 @@ public class StickerEditorMenu : MonoBehaviour
 	{
 		get { return transform.position; }
 	}
+
+	// Its UI shows while the menu is (partly) in.
+	void Update()
+	{
+		transform.SetChildrenActive(Game.Instance.stickerEditorMenuAmount > 0);
+	}
 }

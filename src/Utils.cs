@@ -204,6 +204,15 @@ public static class Utils
 		return children;
 	}
 
+	// Shows or hides a menu's own UI: every child of its object.
+	public static void SetChildrenActive(this Transform parent, bool active)
+	{
+		foreach (var child in parent.EachChildTransform())
+		{
+			child.gameObject.SetActive(active);
+		}
+	}
+
 	public static void SetLocalYPosition(this Transform transform, float y)
 	{
 		var p = transform.localPosition;

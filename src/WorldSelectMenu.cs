@@ -17,9 +17,13 @@ public class WorldSelectMenu : MonoBehaviour
 		get { return transform.position; }
 	}
 
-	// Runs every frame: opening the menu counts as having seen the mode select button.
+	// Runs every frame: the menu's canvas shows while the menu is (partly) in, and opening the menu
+	// counts as having seen the mode select button.
 	public void UpdateMenu()
 	{
+		transform.SetChildrenActive(Game.Instance.worldSelectMenuAmount > 0);
+
+
 		if (Game.Instance.IsInWorldSelect && !Inventory.Instance.HasSeenModeSelectButton.Bool)
 		{
 			Inventory.Instance.HasSeenModeSelectButton.Bool = true;

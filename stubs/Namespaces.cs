@@ -7,4 +7,3 @@ namespace TMPro { internal static class NamespacePlaceholder { } }
 namespace UnityEngine.Assertions { internal static class NamespacePlaceholder { } }
 namespace UnityEngine.Rendering { internal static class NamespacePlaceholder { } }
 namespace UnityEngine.SceneManagement { internal static class NamespacePlaceholder { } }
-namespace UnityEngine.SocialPlatforms { internal static class NamespacePlaceholder { } }

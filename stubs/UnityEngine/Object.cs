@@ -186,6 +186,9 @@ namespace UnityEngine
 			if (v is Object)
 				return v;
 			var type = v.GetType();
+			// A copy's events start empty, as in Unity: listeners added from code are not serialized.
+			if (v is Events.UnityEventBase)
+				return map[v] = Activator.CreateInstance(type);
 			if (v is Array a)
 			{
 				var e = type.GetElementType();
