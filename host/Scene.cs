@@ -92,12 +92,22 @@ public static class Scene
 		game.speedUpTextAnimator.gameObject.SetActive(false);
 		game.opponentPlayerGrounds = new[] { Add<Ground>("OpponentGround", gameScene) };
 		game.opponentPlayerGrounds[0].isForOpponent = 1;
-		Add<CharacterBadgeProperty>("Badges", gameScene).badges = new[]
+		var badges = Add<CharacterBadgeProperty>("Badges", gameScene).badges = new[]
 		{
+			new CharacterBadgeProperty.Badge { name = "none", price = 0 },
 			new CharacterBadgeProperty.Badge { name = "star", price = 150 },
 			new CharacterBadgeProperty.Badge { name = "heart", price = 250 },
 			new CharacterBadgeProperty.Badge { name = "crown", price = 500 },
 		};
+
+		// The mission stand by the spawn point, and the menu it zooms in on.
+		var stand = Add<MissionStand>("MissionStand", gameScene);
+		stand.standButton = Button("Stand", stand.transform, stand, "Open").gameObject;
+		// Its canvas wraps its children in a CanvasSafeArea; the buttons stay direct children of the menu.
+		stand.zoomedInMenu = Obj("ZoomedInMenu", Canvas("MissionCanvas", stand.transform).transform, typeof(RectTransform)).transform;
+		Button("MissionAcceptButton", stand.zoomedInMenu, stand, "Accept");
+		Button("Close", stand.zoomedInMenu, game, "ExitInGameMenu");
+		stand.rewardText = Text("Reward", stand.zoomedInMenu);
 
 		game.youDied = Obj("YouDied", gameScene, typeof(YouDiedAnimator));
 		game.youDied.GetComponent<YouDiedAnimator>().holdTime = 2;
@@ -125,10 +135,17 @@ public static class Scene
 		var worldCanvas = Canvas("WorldSelectCanvas", game.worldSelectMenu.transform).transform;
 		Button("Back", Obj("TopOffset", worldCanvas, typeof(RectTransform)).transform, game, "set_IsInWorldSelect", false);
 		var worldButtons = Obj("Buttons", Obj("BottomOffset", worldCanvas, typeof(RectTransform)).transform, typeof(RectTransform)).transform;
+		var worlds = Obj("Worlds", worldCanvas, typeof(RectTransform)).transform;
+		game.worldSelectMenu.worldButtons = new MeshButton[World.worlds.Length];
+		for (int i = 0; i < World.worlds.Length; i++)
+		{
+			game.worldSelectMenu.worldButtons[i] = Button(((WorldType)i).ToString(), worlds, game.worldSelectMenu, "SelectWorld", i);
+		}
 
 		game.launcherMachine = Add<CharacterLauncherMachine>("LauncherMachine", r);
 		var launcherBack = Canvas("LauncherBackCanvas", game.launcherMachine.transform).transform;
 		Button("Back", Obj("BottomButtons", launcherBack, typeof(RectTransform)).transform, game, "set_IsInLauncherSelect", false);
+		Button("Launch", launcherBack, game.launcherMachine, "Launch");
 		var launcherDone = Canvas("LauncherDoneCanvas", game.launcherMachine.transform).transform;
 		var safeArea = Obj("SafeAreaSizer", launcherDone, typeof(RectTransform), typeof(SetCanvasBounds));
 		safeArea.GetComponent<SetCanvasBounds>().panel = (RectTransform)safeArea.transform;
@@ -144,6 +161,8 @@ public static class Scene
 		game.badgeSelectMenu = Add<BadgeSelectMenu>("BadgeSelectMenu", gameScene);
 		game.badgeSelectMenu.transform.position = new Vector3(0, 0, -10);
 		Button("Back", Canvas("BadgeSelectCanvas", game.badgeSelectMenu.transform).transform, game, "set_IsInBadgeSelect", false);
+		var badgeRow = Obj("BadgeButtons", game.badgeSelectMenu.transform, typeof(RectTransform)).transform;
+		game.badgeSelectMenu.badgeButtons = Array.ConvertAll(badges, b => Button(b.name, badgeRow, game.badgeSelectMenu, "ChooseBadge", Array.IndexOf(badges, b)));
 		game.stickerEditorMenu = Add<StickerEditorMenu>("StickerEditorMenu", gameScene);
 		game.stickerEditorMenu.transform.position = new Vector3(0, 0, -14);
 		Button("Back", Canvas("StickerEditorCanvas", game.stickerEditorMenu.transform).transform, game, "set_IsInStickerEditor", false);
@@ -152,9 +171,14 @@ public static class Scene
 		Button("Leaderboards", worldButtons, game.mainButtons, "LeaderboardsPressed");
 		game.restorePurchasesButton = Button("RestorePurchases", settingsMenu, game.mainButtons, "RestorePurchases");
 		game.privacyPolicyButton = Button("PrivacyPolicy", settingsMenu, game.mainButtons, "PrivacyPolicyPressed");
+		foreach (var handle in new[] { "dev_handle_a", "dev_handle_b" })
+		{
+			Button(handle, game.settingsCreditsNames.transform, game.mainButtons, "FollowOnTwitter", handle);
+		}
 		game.score = game.mainButtons.GetComponent<Score>();
 
 		FillEmpty(game, "yodo1Control", "yodo1AdManager", "yodo1KTPlaySDKManager", "yodo1KTPlay", "activateButtonNextUpdate");
+		game.mainPlayerGround.allowCoins = true;
 
 		root.SetActive(true);
 		return game;
@@ -358,6 +382,11 @@ public static class Scene
 		typeof(SteppyAds).GetField("mIsInitalised", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		((List<SteppyAds.AdProvider>)typeof(SteppyAds).GetField("mProviders", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		MainCamera.overrideCameraState = new CameraState();
+		Game.scorePopupPool = null;
+		foreach (var clock in new[] { "s_currentDebugUnscaledTime", "s_realStoredUnscaledTime", "s_prevUpdateTime", "s_currentUpdateTime", "s_prevFixedUpdateTime", "s_currentFixedUpdateTime", "blockInputUntilTime" })
+		{
+			typeof(Game).GetField(clock, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
+		}
 	}
 
 	// A child object; its components are added once it is in place, so that none wakes early.

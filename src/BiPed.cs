@@ -4,7 +4,8 @@ using UnityEngine;
 
 // The player: two feet stepping along +z (hold to swing the back foot forward, release to plant
 // it), a head above them, and the fall-over and revive states. Feet and head are child objects
-// made in Awake when the prefab has none.
+// made in Awake when the prefab has none. A planted foot is tested against the cracks of
+// Game.mainPlayerGround: on an open crack the player falls, else each crack stepped over scores.
 public class BiPed : MonoBehaviour
 {
 	[Serializable]
@@ -14,6 +15,8 @@ public class BiPed : MonoBehaviour
 		public float maxStride = 1.6f;
 		public float footLength = 0.25f;
 		public float reviveDuration = 1.5f;
+		// How long a fallen player lies in a world with AutoRevive before it stands up again.
+		public float autoReviveDelay = 1f;
 	}
 
 	public enum DeathType
@@ -119,6 +122,31 @@ public class BiPed : MonoBehaviour
 		}
 	}
 
+	// Puts the player at the spawn point when the scene starts or reloads: one that has stepped is
+	// replaced by a fresh one, and a fallen one is left lying there.
+	public static BiPed Spawn()
+	{
+		var biped = Instance;
+		if (biped != null && (biped.hasFallenOver || biped.HasStartedStepping))
+		{
+			if (!biped.hasFallenOver)
+			{
+				Destroy(biped.gameObject);
+			}
+
+			biped = null;
+		}
+
+		if (biped == null)
+		{
+			var prefab = GlobalReferences.Instance.defaultBiPedPrefab;
+			biped = prefab != null ? Instantiate(prefab) : new GameObject("BiPed").AddComponent<BiPed>();
+		}
+
+		biped.RebaseWholeBody(Game.Instance.characterSpawnOffset, Quaternion.identity);
+		return biped;
+	}
+
 	void Awake()
 	{
 		Instance = this;
@@ -160,58 +188,108 @@ public class BiPed : MonoBehaviour
 				FinishRevive();
 			}
 		}
-		else if (!hasFallenOver && Game.Instance != null && Game.Instance.IsInGameplay)
+		else if (hasFallenOver)
 		{
-			Step(props);
+			if (Instance == this && World.Instance.AutoRevive && unscaledTimeSinceDeath > props.autoReviveDelay)
+			{
+				StartRevive();
+			}
+		}
+		else if (Instance == this)
+		{
+			var game = Game.Instance;
+
+			// Until the first step the player stands on the spawn point, which moves once the
+			// checkpoint's crack is found in worlds with growing checkpoints.
+			if (!HasStartedStepping)
+			{
+				RebaseWholeBody(game.characterSpawnOffset, Quaternion.identity);
+			}
+
+			if (game.IsInGameplay)
+			{
+				Step(game, props);
+			}
 		}
 
 		PlaceParts();
 	}
 
-	void Step(MovementProperties props)
+	void Step(Game game, MovementProperties props)
 	{
-		int other = 1 - swingingFoot;
-
-		if (Game.Instance.IsInputHeld)
+		if (game.IsInputHeld)
 		{
 			HasStartedStepping = true;
 			footZ[swingingFoot] += props.stepSpeed * Time.deltaTime;
 
-			if (footZ[swingingFoot] - footZ[other] > props.maxStride)
+			if (hasStretchedToFar(false))
 			{
 				FallOver(DeathType.Stretch);
 			}
 		}
-		else if (footZ[swingingFoot] > footZ[other])
+		else if (footZ[swingingFoot] > footZ[1 - swingingFoot])
 		{
-			// The foot is planted: into a crack it falls, else the step counts and the feet swap.
-			PlaceParts();
-			var ground = Ground.MainPlayerInstance;
-			Crack crack = null;
-			if (ground != null)
-			{
-				crack = ground.CrackOverlapping(ground.transform.InverseTransformPoint(feet[swingingFoot].transform.position).z, props.footLength);
-			}
+			Plant(game, props);
+		}
+	}
 
-			if (crack != null)
-			{
-				if (Game.Instance.yodo1Control != null)
-				{
-					Game.Instance.yodo1Control.yodo1CurrentCrack = crack;
-				}
+	// The swinging foot comes down: into an open crack it falls, else it becomes the front foot,
+	// every crack it stepped over scores a point, and the distance reached moves on.
+	void Plant(Game game, MovementProperties props)
+	{
+		PlaceParts();
+		var ground = game.mainPlayerGround;
+		var foot = feet[swingingFoot];
+		float from = GroundZ(ground, feet[1 - swingingFoot]), to = GroundZ(ground, foot);
 
-				FallOver(DeathType.Crack);
-			}
-			else
-			{
-				if (Score.Instance != null)
-				{
-					Score.Instance.AddStep(1);
-				}
+		var crack = ground.CrackOverlapping(to, props.footLength);
+		if (crack != null)
+		{
+			game.yodo1Control.yodo1CurrentCrack = crack;
+			FallOver(DeathType.Crack);
+			return;
+		}
 
-				swingingFoot = other;
+		swingingFoot = 1 - swingingFoot;
+
+		int points = 0;
+		for (var passed = ground.ClosestCrackAfterPosition(from); passed != null && passed.maxPos <= to; passed = passed.nextCrack)
+		{
+			points++;
+		}
+
+		// Worlds with growing checkpoints count their distance in cracks (index 1024 is distance 0).
+		var world = World.Instance;
+		var lastCrack = world.everIncreasingCheckpointSize ? ground.FurthestCrackBeforePosition(to) : null;
+		int distance = lastCrack != null ? lastCrack.crackIndex - 1024 : game.GetDistanceForWorldPosition(foot.center.z);
+
+		if (points > 0 && distance >= world.scoreStartDistance)
+		{
+			Score.Instance.AddStep(points);
+			Mission.Instance.OnAction(MissionInfo.ActionType.Score, points);
+			game.InstantiateScorePopup(foot.center + Vector3.up * 0.5f, points, points);
+		}
+
+		int checkpoint = world.LastCheckpointDistance;
+		world.DistanceReached.SetMax(distance);
+
+		if (world.LastCheckpointDistance > checkpoint)
+		{
+			var inventory = Inventory.Instance;
+			inventory.CheckpointsInCurrentWorld.Value++;
+			inventory.GamesTotalWhenReachedLastCheckpoint.Value = inventory.Games.Value;
+
+			// The race and the challenge end at their next checkpoint.
+			if (world.worldType == WorldType.RaceTrack || world.worldType == WorldType.CheckpointChallenge)
+			{
+				FallOver(DeathType.ReachedCheckpoint);
 			}
 		}
+	}
+
+	static float GroundZ(Ground ground, BodyPart part)
+	{
+		return ground.transform.InverseTransformPoint(part.center).z;
 	}
 
 	void PlaceParts()
@@ -222,9 +300,10 @@ public class BiPed : MonoBehaviour
 			feet[i].transform.localPosition = new Vector3(p.x, p.y, footZ[i]);
 		}
 
+		// A fallen body lies forward along the road, and gets up again through a revive.
 		float mid = (footZ[0] + footZ[1]) * 0.5f;
-		// A fallen body lies forward along the road.
-		head.transform.localPosition = hasFallenOver ? new Vector3(0, 0.2f, mid + 1.4f) : new Vector3(0, 1.6f, mid);
+		float lying = hasFallenOver ? 1 - amountThroughResurection : 0;
+		head.transform.localPosition = Vector3.Lerp(new Vector3(0, 1.6f, mid), new Vector3(0, 0.2f, mid + 1.4f), lying);
 	}
 
 	// warnEarly also reports a stride past three quarters of the limit (the camera's warning zone).
@@ -261,39 +340,53 @@ public class BiPed : MonoBehaviour
 		ActiveDeadInstance = this;
 		PlaceParts();
 
-		if (Instance == this && Game.Instance != null)
+		var game = Game.Instance;
+		if (Instance != this || game == null)
 		{
-			Game.Instance.PlayerDied();
+			return;
+		}
+
+		game.PlayerDied();
+
+		// Leaving for a menu is no death to announce; otherwise the text is picked anew.
+		if (type != DeathType.MenuSwap)
+		{
+			RandomSoundCollectionHelper.PlayNextSound(game.deathStingers, AudioMixerType.Foley);
+			game.youDied.SetActive(false);
+			game.youDied.SetActive(true);
 		}
 	}
 
+	// A run that was finished or left for a menu cannot be revived.
 	public bool StartRevive()
 	{
-		if (!hasFallenOver || isReversingDeath)
+		if (!hasFallenOver || isReversingDeath || deathType == DeathType.ReachedCheckpoint || deathType == DeathType.MenuSwap)
 		{
 			return false;
 		}
 
+		// The fatal foot goes back beside the planted one, before the crack.
+		footZ[swingingFoot] = footZ[1 - swingingFoot];
 		isReversingDeath = true;
 		amountThroughResurection = 0;
 		numberOfRevives++;
+		Inventory.Instance.RevivesUsed.Value++;
+		Inventory.Instance.TimeOfLastRevive.SetToNow();
 		return true;
 	}
 
-	// The fatal foot goes back beside the other one and the player stands up again.
 	void FinishRevive()
 	{
 		isReversingDeath = false;
 		hasFallenOver = false;
 		deathType = DeathType.None;
-		footZ[swingingFoot] = footZ[1 - swingingFoot];
 
 		if (ActiveDeadInstance == this)
 		{
 			ActiveDeadInstance = null;
 		}
 
-		if (Instance == this && Game.Instance != null)
+		if (Instance == this)
 		{
 			Game.Instance.Resurect();
 		}

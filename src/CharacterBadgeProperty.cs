@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The badges a character can wear: each is bought with coins once and saved as "badge.<name>".
-// The scene's object holds the list; without one an empty list is made on first use.
+// The badges a character can wear: each is bought with coins once and saved as "badge.<name>"; a
+// free one (the first, "none") is owned from the start. The scene's object holds the list; without
+// one an empty list is made on first use.
 public class CharacterBadgeProperty : MonoBehaviour
 {
 	[Serializable]
@@ -14,7 +15,7 @@ public class CharacterBadgeProperty : MonoBehaviour
 
 		public bool IsOwned
 		{
-			get { return Inventory.Instance.GetItem("badge." + name).Bool; }
+			get { return price == 0 || Inventory.Instance.GetItem("badge." + name).Bool; }
 		}
 
 		public bool CanAfford
@@ -26,8 +27,9 @@ public class CharacterBadgeProperty : MonoBehaviour
 	private static CharacterBadgeProperty s_instance;
 
 	public Badge[] badges = new Badge[0];
-	// Index of a badge won during the current game (0: none).
-	public int unlockedBadgeThisGame;
+
+	// The badges owned before the run started, one bit each.
+	int ownedBeforeRun;
 
 	public static CharacterBadgeProperty Instance
 	{
@@ -65,13 +67,37 @@ public class CharacterBadgeProperty : MonoBehaviour
 		}
 	}
 
+	// The index of a badge that came during the current run (e.g. a KTPlay reward), else 0.
 	public int UnlockedBadgeThisGame
 	{
-		get { return unlockedBadgeThisGame; }
+		get
+		{
+			for (int i = 1; i < badges.Length; i++)
+			{
+				if ((ownedBeforeRun & (1 << i)) == 0 && badges[i].IsOwned)
+				{
+					return i;
+				}
+			}
+
+			return 0;
+		}
 	}
 
 	void Awake()
 	{
 		s_instance = this;
+	}
+
+	void Update()
+	{
+		if (!Game.Instance.HasPlayerStartedStepping)
+		{
+			ownedBeforeRun = 0;
+			for (int i = 0; i < badges.Length; i++)
+			{
+				ownedBeforeRun |= badges[i].IsOwned ? 1 << i : 0;
+			}
+		}
 	}
 }

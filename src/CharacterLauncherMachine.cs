@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The prize launcher: a launch spins for a while, then unlocks one random locked character slice
-// (its unlock value set to 1). The camera frames the machine from its own position.
+// The prize launcher: a launch (paid with coins at the machine, or given by an ad, a purchase or a
+// gift) spins for a while, then unlocks one random locked character slice (its unlock value set to
+// 1); the last slice of a character unlocks the character. The camera frames the machine from its
+// own position.
 public class CharacterLauncherMachine : MonoBehaviour
 {
 	public Vector3 cameraPositionOffset = new Vector3(8, 3, 0);
@@ -31,14 +33,28 @@ public class CharacterLauncherMachine : MonoBehaviour
 		}
 	}
 
+	// The machine's own button: a launch for coinsNeededForNextPrize coins.
+	public void Launch()
+	{
+		var inventory = Inventory.Instance;
+		if (!hasStartedLaunch && inventory.Coins.Value >= MainButtons.coinsNeededForNextPrize)
+		{
+			inventory.Coins.Value -= MainButtons.coinsNeededForNextPrize;
+			inventory.WinAPrizePurchaseCount.Value++;
+			StartLaunch(spinDuration + launchDuration);
+		}
+	}
+
 	public void LaunchWithoutSpin()
 	{
+		Yodo1AdManager.instance.isYodo1PurchaseLaunch = false;
 		StartLaunch(launchDuration);
 	}
 
 	// A launch paid for by a purchase or a watched ad.
 	public void Yodo1PurchaseLaunch()
 	{
+		Yodo1AdManager.instance.isYodo1PurchaseLaunch = true;
 		StartLaunch(spinDuration + launchDuration);
 	}
 
@@ -46,6 +62,8 @@ public class CharacterLauncherMachine : MonoBehaviour
 	{
 		hasStartedLaunch = true;
 		launchTimeLeft = duration;
+		// No retry video while a capsule is on its way; FinishLaunch offers it again.
+		Yodo1AdManager.instance.controlGachaAdButtonObj(false);
 
 		// A hidden machine does not run, so the prize is given at once.
 		if (!gameObject.activeInHierarchy)
@@ -66,9 +84,19 @@ public class CharacterLauncherMachine : MonoBehaviour
 		}
 	}
 
+	// Leaving the machine mid-launch still gives the prize.
+	void OnDisable()
+	{
+		if (hasStartedLaunch)
+		{
+			FinishLaunch();
+		}
+	}
+
 	void FinishLaunch()
 	{
 		hasStartedLaunch = false;
+		Yodo1AdManager.instance.refreshGachaAdButtonRetry();
 
 		var locked = new List<CharacterSliceProperties>();
 		for (int c = 0; c < CharacterProperties.NumCharacters; c++)

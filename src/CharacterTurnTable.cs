@@ -99,23 +99,6 @@ public class CharacterTurnTable : MonoBehaviour
 
 	void PlacePlayer()
 	{
-		var biped = BiPed.Instance;
-		if (biped != null && (biped.hasFallenOver || biped.HasStartedStepping))
-		{
-			if (!biped.hasFallenOver)
-			{
-				Destroy(biped.gameObject);
-			}
-
-			biped = null;
-		}
-
-		if (biped == null)
-		{
-			var prefab = GlobalReferences.Instance != null ? GlobalReferences.Instance.defaultBiPedPrefab : null;
-			biped = prefab != null ? Instantiate(prefab) : new GameObject("BiPed").AddComponent<BiPed>();
-		}
-
-		biped.RebaseWholeBody(Vector3.forward * Game.Instance.characterSpawnOffsetInChunk, Quaternion.identity);
+		BiPed.Spawn();
 	}
 }

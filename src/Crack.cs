@@ -2,7 +2,9 @@ using UnityEngine;
 
 // A gap in the pavement between minPos and maxPos (z along its Ground). Each Ground keeps its cracks
 // in a circular doubly linked list headed by a sentinel; next/prev are the raw links, while
-// nextCrack/prevCrack skip the sentinel and give null at either end.
+// nextCrack/prevCrack skip the sentinel and give null at either end. A FILLED crack is safe to
+// step on. A coin over the crack is collected, and a speed-up crack speeds the game up, once the
+// player's feet have gone past it in the current run.
 public class Crack
 {
 	public enum CrackType
@@ -20,12 +22,15 @@ public class Crack
 	public CrackType crackType;
 	public bool hasCoin;
 	public bool isCoinBag;
+	// Whether the level laid a coin here: every run starts with it.
+	public bool laidWithCoin;
 	public bool isSpeedupCrack;
 	public bool allowMidgroundCharacters = true;
-	// Share of a foot's width (each side of its centre) that must clear the crack.
+	// Share of a foot's length (each side of its centre) that counts against the crack.
 	public float OverlapLenience = 0.35f;
 
 	private bool isSentinel;
+	private bool hasSpedUp;
 
 	public static Crack NewSentinel
 	{
@@ -79,35 +84,49 @@ public class Crack
 		return zPos + width * OverlapLenience > minPos && zPos - width * OverlapLenience < maxPos;
 	}
 
-	// A reset reopens a filled crack unless keepFilled; its coin is kept until collected.
-	public void ResetCrack(bool keepFilled)
+	// Readies the crack for a new run: its speed-up fires again and, unless keepCoin, its coin is
+	// back as the level laid it.
+	public void ResetCrack(bool keepCoin)
 	{
-		if (!keepFilled)
-		{
-			crackType = CrackType.NORMAL;
-		}
-	}
+		hasSpedUp = false;
 
-	// The coin hanging over the crack is collected once the player's feet have passed it.
-	public void Update()
-	{
-		var biped = BiPed.Instance;
-		if (!hasCoin || ground == null || biped == null || biped.hasFallenOver)
+		if (!keepCoin)
 		{
-			return;
-		}
-
-		if (ground.transform.InverseTransformPoint(biped.averageFootPos).z > maxPos)
-		{
-			hasCoin = false;
-			var position = ground.transform.TransformPoint(new Vector3(0, 1, (minPos + maxPos) * 0.5f));
-			Game.Instance.AddCollectedCoin(position, Quaternion.identity, Coin.Destination.CoinCounter_MainMenu, isCoinBag ? 10 : 1);
+			hasCoin = laidWithCoin;
 			isCoinBag = false;
 		}
 	}
 
-	// The feet are tested against the cracks by BiPed when they are planted; there is no collider.
+	// Cracks behind the spawn point were passed before the run began and never count.
+	bool PlayerHasPassed()
+	{
+		var biped = ground != null ? ground.activeBiPed : null;
+		if (biped == null || !biped.HasStartedStepping || biped.hasFallenOver)
+		{
+			return false;
+		}
+
+		var t = ground.transform;
+		return maxPos > t.InverseTransformPoint(Game.Instance.characterSpawnOffset).z && t.InverseTransformPoint(biped.averageFootPos).z > maxPos;
+	}
+
+	public void Update()
+	{
+		if (hasCoin && PlayerHasPassed())
+		{
+			hasCoin = false;
+			var position = ground.transform.TransformPoint(new Vector3(0, 0.5f, (minPos + maxPos) * 0.5f));
+			Game.Instance.AddCollectedCoins(1, position, Quaternion.identity, Coin.Destination.CoinCounter_MainMenu, isCoinBag ? 10 : 1);
+		}
+	}
+
+	// Runs with the physics step, as the feet's collisions do.
 	public void UpdateCollision()
 	{
+		if (isSpeedupCrack && !hasSpedUp && PlayerHasPassed())
+		{
+			hasSpedUp = true;
+			Game.Instance.DoSpeedup();
+		}
 	}
 }

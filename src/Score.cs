@@ -1,8 +1,9 @@
 using UnityEngine;
 
-// The current run's score. It restarts with every game the scene reloads; in step-scored worlds a
-// score past the world's best becomes the new best at once (timed worlds are judged when the player
-// dies, in Game.PlayerDied).
+// The current run's score: the cracks stepped over, or in timed worlds the whole seconds the run
+// has taken. It restarts with every game the scene reloads; in step-scored worlds a score past the
+// world's best becomes the new best at once (timed worlds are judged when the player dies, in
+// Game.PlayerDied, lower being better).
 public class Score : MonoBehaviour
 {
 	public int score;
@@ -61,20 +62,35 @@ public class Score : MonoBehaviour
 		if (game.HasPlayerStartedStepping && !game.HasPlayerDied)
 		{
 			totalGameTime += Time.deltaTime;
+
+			if (World.Instance.scoreType == World.ScoreType.TIMED)
+			{
+				SetScore(Mathf.FloorToInt(totalGameTime));
+			}
 		}
 	}
 
-	public void AddStep(int steps)
+	void SetScore(int value)
 	{
-		score += steps;
+		score = value;
 
 		if (scoreText != null)
 		{
 			scoreText.numberToInsert = score;
 		}
+	}
+
+	public void AddStep(int steps)
+	{
+		if (World.Instance.scoreType == World.ScoreType.TIMED)
+		{
+			return;
+		}
+
+		SetScore(score + steps);
 
 		var best = Inventory.Instance.BestScore;
-		if (World.Instance.scoreType != World.ScoreType.TIMED && score > best.Value)
+		if (score > best.Value)
 		{
 			// The first score ever is a record but not a "new best".
 			if (best.Value > 0)
@@ -89,15 +105,9 @@ public class Score : MonoBehaviour
 
 	public void ResetScore()
 	{
-		score = 0;
+		SetScore(0);
 		totalGameTime = 0;
 		isNewBest = false;
-
-		if (scoreText != null)
-		{
-			scoreText.numberToInsert = 0;
-		}
-
 		UpdateBestScoreText();
 	}
 

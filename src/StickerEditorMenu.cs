@@ -1,10 +1,15 @@
 using UnityEngine;
 
-// The sticker editor stage: the camera looks at it from cameraOffset while the menu is open.
+// The sticker editor stage: the camera looks at it from cameraOffset while the menu is open, and
+// while it is open the gameplay recording is kept running (Game.forceRecord).
 public class StickerEditorMenu : MonoBehaviour
 {
 	public Vector3 cameraOffset = new Vector3(5f, 2f, 0f);
-	public bool shouldBeRecording;
+
+	public bool shouldBeRecording
+	{
+		get { return Game.Instance.IsInStickerEditor; }
+	}
 
 	public Vector3 desiredCameraPosition
 	{

@@ -18,9 +18,10 @@ public class World : ScriptableObject
 		// A revive is offered only from this score on.
 		public int minimumScore;
 
+		// The ad SDK's rule (distance bands, deaths on the same crack) has the last word.
 		public bool CanRevive
 		{
-			get { return allowRevive && Score.effectiveScore >= minimumScore; }
+			get { return allowRevive && Score.effectiveScore >= minimumScore && Game.Instance.yodo1Control.Yodo1ShowReviveVideoRule(); }
 		}
 	}
 
@@ -102,15 +103,33 @@ public class World : ScriptableObject
 	public InventoryItem BestScoreWithoutRevive { get { return Item("BestScoreWithoutRevive"); } }
 	public InventoryItem CostumeUpsellNextCheckpoint { get { return Item("CostumeUpsellNextCheckpoint"); } }
 
-	// The last checkpoint at or before the distance reached. Example: checkpoints of 100 and 250
-	// reached give 200, which is chunk 10 with chunks of 20.
+	// The last checkpoint at or before the distance reached. Checkpoints come every checkpointLength;
+	// with everIncreasingCheckpointSize each stretch is checkpointLength longer than the one before
+	// (100, 300, 600, ... for 100). Example: 250 reached gives 200, or 100 with growing stretches.
 	public int LastCheckpointDistance
 	{
-		get
+		get { return CheckpointAtOrBefore(DistanceReached.Value); }
+	}
+
+	public int CheckpointAtOrBefore(int distance)
+	{
+		if (!everIncreasingCheckpointSize)
 		{
-			int distance = DistanceReached.Value;
-			return checkpointLength > 0 ? distance / checkpointLength * checkpointLength : distance;
+			return distance / checkpointLength * checkpointLength;
 		}
+
+		int checkpoint = 0;
+		for (int size = checkpointLength; checkpoint + size <= distance; size += checkpointLength)
+		{
+			checkpoint += size;
+		}
+
+		return checkpoint;
+	}
+
+	public bool IsCheckpoint(int distance)
+	{
+		return distance >= 0 && CheckpointAtOrBefore(distance) == distance;
 	}
 
 	public int LastCheckpointChunk

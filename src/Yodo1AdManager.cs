@@ -86,6 +86,9 @@ public class Yodo1AdManager : MonoBehaviour
                 TimeSpan.FromMinutes(giftTime[0]),TimeSpan.FromMinutes(giftTime[1]),TimeSpan.FromHours(giftTime[2]),TimeSpan.FromHours(giftTime[3])
             };
         }
+        showGachaAdButton();
+        showGachaAdButtonRetry();
+        showGachaAdButtonMenu();
     }
 
     #region Event Adsize_
