@@ -119,7 +119,8 @@ public static class Scene
 		settingsTruck.localPosition = new Vector3(0, 1, 0);
 		game.settingsMenuCanvas = Canvas("SettingsMenuCanvas", settingsTruck);
 		var settingsMenu = game.settingsMenuCanvas.transform;
-		game.settingsMenuCanvas.AddComponent<DevGiftManager>().userIDText = Text("UserID", settingsMenu);
+		// The gift-code reader runs all the time; it shows the user id on the settings screen.
+		root.AddComponent<DevGiftManager>().userIDText = Text("UserID", settingsMenu);
 		game.buildVersion = Text("BuildVersion", settingsMenu);
 		game.settingsLanguageCanvas = Canvas("SettingsLanguageCanvas", settingsTruck);
 		game.settingsCreditsBack = Canvas("SettingsCreditsBack", settingsTruck);
@@ -311,6 +312,12 @@ public static class Scene
 		truck.explosionPos.localPosition = new Vector3(0, 0.5f, 0);
 		truck.noPlayerBounds = Obj("NoPlayerBounds", t).transform;
 		truck.noPlayerBounds.localScale = new Vector3(4, 4, 6);
+		// Its clip, played on enable, drives in, bursts the crate, then pays out (the clip's events).
+		var delivery = truck.gameObject.AddComponent<Animation>();
+		delivery.clip = delivery["Delivery"].clip;
+		delivery["Delivery"].length = 4;
+		delivery.clip.AddEvent(new AnimationEvent { time = 2.5f, functionName = "ExplodeCrate" });
+		delivery.clip.AddEvent(new AnimationEvent { time = 2.7f, functionName = "AwardCoins" });
 		truck.gameObject.SetActive(false);
 		return truck;
 	}
@@ -369,7 +376,23 @@ public static class Scene
 			Resources.Register("Valdedor/FreeGiftDoubleButton", gift);
 			Resources.Register("Valdedor/MissionAdButton", Obj("MissionAdButton", null, typeof(RectTransform), typeof(MeshButton)));
 			Resources.Register("CharacterResource", Obj("CharacterResource", null));
+			Resources.Register("Upsells/DogOnesie", Upsell("DogOnesie", "packs.onesie.dog", InGameUpsellState.OnesiePack, new Vector3(-2, 0, 4)));
+			Resources.Register("Upsells/Moneybags", Upsell("Moneybags", "character.moneybags", InGameUpsellState.Moneybags, new Vector3(-2, 0, 0)));
 		}
+	}
+
+	// An offer stand: the button that opens it, and its menu to buy or close.
+	static GameObject Upsell(string name, string product, InGameUpsellState offer, Vector3 offset)
+	{
+		var stand = Add<OnesieUpsell>(name, null);
+		stand.productName = product;
+		stand.offer = offer;
+		stand.offset = offset;
+		stand.standButton = Button("Upsell", stand.transform, stand, "Open").gameObject;
+		stand.zoomedInMenu = Obj("ZoomedInMenu", stand.transform, typeof(RectTransform)).transform;
+		Button("Buy", stand.zoomedInMenu, stand, "Buy");
+		Button("Close", stand.zoomedInMenu, stand, "Close");
+		return stand.gameObject;
 	}
 
 	// What a fresh start of the program has: no singletons left from a scene built before.

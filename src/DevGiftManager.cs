@@ -77,7 +77,7 @@ public class DevGiftManager : MonoBehaviour
 					{
 						using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
 						{
-							int decryptedByteCount = cryptoStream.Read(decryptedBytes, 0, decryptedBytes.Length);
+							int decryptedByteCount = cryptoStream.ReadAtLeast(decryptedBytes, decryptedBytes.Length, false);
 							decryptedString = System.Text.Encoding.UTF8.GetString(decryptedBytes, 0, decryptedByteCount);
 						}
 					}

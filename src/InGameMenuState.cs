@@ -2,5 +2,7 @@
 public enum InGameMenuState
 {
 	None,
-	MissionStand
+	MissionStand,
+	// An offer stand's menu (OnesieUpsell; InGameUpsellState says which offer).
+	Upsell
 }

@@ -17,6 +17,7 @@ namespace UnityEngine.Purchasing
 
 		public void InitiatePurchase(Product product)
 		{
+			Debug.Log("Purchasing: " + product.definition.id + " failed (" + PurchaseFailureReason.PurchasingUnavailable + ")");
 			listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable);
 		}
 
