@@ -55,7 +55,7 @@ public class PurchaseTests : IDisposable
 		Assert.Equal("steppypants.character.pirate.legshead", Inventory.GetProduct("character.pirate.legshead").definition.storeSpecificId);
 		Assert.NotNull(Inventory.GetProduct("character.moneybags"));
 		Assert.NotNull(Inventory.GetProduct("steppypants.cny.presents.small"));
-		Assert.Null(Inventory.GetProduct("character.steppy"));
+		Assert.Null(Inventory.GetProduct("character.walker"));
 		Assert.Equal("USD", Inventory.Instance.CurrencyCode);
 	}
 
