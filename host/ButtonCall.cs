@@ -18,15 +18,26 @@ public class ButtonCall : MonoBehaviour
 
 	public void Call()
 	{
-		foreach (var m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+		var m = FindMethod(target, method, args.Length);
+		if (m == null)
 		{
-			if (m.Name == method && m.GetParameters().Length == args.Length)
+			throw new MissingMethodException(target.GetType().Name, method);
+		}
+
+		m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
+	}
+
+	// The first public method of the component with that name and that many parameters, else null.
+	public static MethodInfo FindMethod(Component component, string name, int parameterCount)
+	{
+		foreach (var m in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (m.Name == name && m.GetParameters().Length == parameterCount)
 			{
-				m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
-				return;
+				return m;
 			}
 		}
 
-		throw new MissingMethodException(target.GetType().Name, method);
+		return null;
 	}
 }

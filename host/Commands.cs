@@ -73,18 +73,15 @@ public static class Commands
 			return "No " + typeName + " in the scene";
 		}
 
-		foreach (var m in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+		var m = ButtonCall.FindMethod(component, methodName, arg == null ? 0 : 1);
+		if (m == null)
 		{
-			var parameters = m.GetParameters();
-			if (m.Name == methodName && parameters.Length == (arg == null ? 0 : 1))
-			{
-				var args = arg == null ? new object[0] : new[] { Convert.ChangeType(arg, parameters[0].ParameterType, CultureInfo.InvariantCulture) };
-				var result = m.Invoke(component, BindingFlags.DoNotWrapExceptions, null, args, null);
-				return m.ReturnType == typeof(void) ? null : methodName + ": " + result;
-			}
+			return "No method " + target;
 		}
 
-		return "No method " + target;
+		var args = arg == null ? new object[0] : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+		var result = m.Invoke(component, BindingFlags.DoNotWrapExceptions, null, args, null);
+		return m.ReturnType == typeof(void) ? null : methodName + ": " + result;
 	}
 
 	// The live component of that class, else one under the scene root that is switched off.

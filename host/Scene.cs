@@ -404,6 +404,15 @@ public static class Scene
 		typeof(Translations).GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		typeof(SteppyAds).GetField("mIsInitalised", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		((List<SteppyAds.AdProvider>)typeof(SteppyAds).GetField("mProviders", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+		typeof(Mission).GetProperty("Instance").SetValue(null, new Mission());
+		((List<AssetPool>)typeof(AssetPool).GetField("s_pools", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+		((List<ScreenChangeReciever>)typeof(ScreenChangeReciever).GetField("s_recievers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+		typeof(ScreenChangeReciever).GetField("s_width", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
+		typeof(ScreenChangeReciever).GetField("s_height", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
+		typeof(OnesieUpsell).GetField("s_onesieStand", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		typeof(OnesieUpsell).GetField("s_opened", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		typeof(OnesieUpsell).GetProperty("InAmount").SetValue(null, 0f);
+		typeof(CostumeUpsell).GetField("s_stand", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		MainCamera.overrideCameraState = new CameraState();
 		Game.scorePopupPool = null;
 		foreach (var clock in new[] { "s_currentDebugUnscaledTime", "s_realStoredUnscaledTime", "s_prevUpdateTime", "s_currentUpdateTime", "s_prevFixedUpdateTime", "s_currentFixedUpdateTime", "blockInputUntilTime" })

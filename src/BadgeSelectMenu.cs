@@ -13,6 +13,8 @@ public class BadgeSelectMenu : MonoBehaviour
 	public bool showFirstAffordable;
 	public int selectedIndex;
 
+	bool? childrenShown;
+
 	public Vector3 desiredCameraPosition
 	{
 		get { return transform.position + cameraPositionOffset; }
@@ -69,7 +71,7 @@ public class BadgeSelectMenu : MonoBehaviour
 	// affordable badge just after opening the menu, so the choice is made again then.
 	void Update()
 	{
-		transform.SetChildrenActive(Game.Instance.badgeSelectMenuAmount > 0);
+		transform.SetChildrenActive(Game.Instance.badgeSelectMenuAmount > 0, ref childrenShown);
 
 		if (showFirstAffordable)
 		{

@@ -4,12 +4,9 @@ using UnityEngine;
 public class BadgeUnlockUI : MonoBehaviour
 {
 	public FontRenderer badgeNameText;
-	public int badgeIndex = -1;
 
 	public void SetBadge(int index)
 	{
-		badgeIndex = index;
-
 		var badges = CharacterBadgeProperty.Instance.badges;
 		if (badgeNameText != null && index >= 0 && index < badges.Length)
 		{

@@ -64,14 +64,19 @@ public class BiPed : MonoBehaviour
 
 	private float[] footZ = new float[2];
 	private int swingingFoot;
-	private float dontPlayImpactSoundsUntil;
 	private static MovementProperties s_defaultMovement = new MovementProperties();
 
 	public bool HasStartedStepping { get; private set; }
 
+	// Halfway between the feet, along the body's z.
+	private float midFootZ
+	{
+		get { return (footZ[0] + footZ[1]) * 0.5f; }
+	}
+
 	public Vector3 averageFootPos
 	{
-		get { return transform.TransformPoint(new Vector3(0, 0, (footZ[0] + footZ[1]) * 0.5f)); }
+		get { return transform.TransformPoint(new Vector3(0, 0, midFootZ)); }
 	}
 
 	public Vector3 pelvisCenter
@@ -301,9 +306,8 @@ public class BiPed : MonoBehaviour
 		}
 
 		// A fallen body lies forward along the road, and gets up again through a revive.
-		float mid = (footZ[0] + footZ[1]) * 0.5f;
 		float lying = hasFallenOver ? 1 - amountThroughResurection : 0;
-		head.transform.localPosition = Vector3.Lerp(new Vector3(0, 1.6f, mid), new Vector3(0, 0.2f, mid + 1.4f), lying);
+		head.transform.localPosition = Vector3.Lerp(new Vector3(0, 1.6f, midFootZ), new Vector3(0, 0.2f, midFootZ + 1.4f), lying);
 	}
 
 	// warnEarly also reports a stride past three quarters of the limit (the camera's warning zone).
@@ -401,11 +405,11 @@ public class BiPed : MonoBehaviour
 	public void RebaseWholeBody(Vector3 position, Quaternion rotation)
 	{
 		transform.rotation = rotation;
-		transform.position = position - rotation * new Vector3(0, 0, (footZ[0] + footZ[1]) * 0.5f);
+		transform.position = position - rotation * new Vector3(0, 0, midFootZ);
 	}
 
+	// Impact sounds: the stand-in has no audio, so there are none to hold back.
 	public void DontPlayImpactSoundsForUnscaledTime(float time)
 	{
-		dontPlayImpactSoundsUntil = Mathf.Max(dontPlayImpactSoundsUntil, Game.unscaledTime + time);
 	}
 }

@@ -28,8 +28,9 @@ public class CharacterBadgeProperty : MonoBehaviour
 
 	public Badge[] badges = new Badge[0];
 
-	// The badges owned before the run started, one bit each.
+	// The badges owned as the run started, one bit each: taken on the run's first frame.
 	int ownedBeforeRun;
+	bool inRun;
 
 	public static CharacterBadgeProperty Instance
 	{
@@ -72,6 +73,11 @@ public class CharacterBadgeProperty : MonoBehaviour
 	{
 		get
 		{
+			if (!inRun)
+			{
+				return 0;
+			}
+
 			for (int i = 1; i < badges.Length; i++)
 			{
 				if ((ownedBeforeRun & (1 << i)) == 0 && badges[i].IsOwned)
@@ -91,7 +97,8 @@ public class CharacterBadgeProperty : MonoBehaviour
 
 	void Update()
 	{
-		if (!Game.Instance.HasPlayerStartedStepping)
+		bool stepping = Game.Instance.HasPlayerStartedStepping;
+		if (stepping && !inRun)
 		{
 			ownedBeforeRun = 0;
 			for (int i = 0; i < badges.Length; i++)
@@ -99,5 +106,7 @@ public class CharacterBadgeProperty : MonoBehaviour
 				ownedBeforeRun |= badges[i].IsOwned ? 1 << i : 0;
 			}
 		}
+
+		inRun = stepping;
 	}
 }

@@ -1,12 +1,9 @@
 using UnityEngine;
 
-// A checkpoint marker along the road; it remembers whether the player has reached it this run.
+// A checkpoint marker along the road; the game resets it for each run, and it keeps no state.
 public class Checkpoint : MonoBehaviour
 {
-	public bool hasBeenReached;
-
 	public void ResetCheckpoint()
 	{
-		hasBeenReached = false;
 	}
 }

@@ -1,15 +1,11 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 // The game's leaderboards, over the platform's game service (Unity's Social API). There is no
-// sign-in service on this build, so the player is never authenticated and nothing is reported;
-// the best score per board is kept here.
+// sign-in service on this build, so the player is never authenticated and nothing is reported.
 public static class Leaderboards
 {
 	public const string Scores = "leaderboard.scores";
 	public const string DistanceReached = "leaderboard.distancereached";
-
-	static readonly Dictionary<string, int> bestScores = new Dictionary<string, int>();
 
 	public static bool IsAuthenticated
 	{
@@ -18,7 +14,6 @@ public static class Leaderboards
 
 	public static void Initialize()
 	{
-		bestScores.Clear();
 	}
 
 	public static void AttemptLogin()
@@ -47,12 +42,6 @@ public static class Leaderboards
 
 	public static void SubmitScore(string board, int score)
 	{
-		int best;
-		if (!bestScores.TryGetValue(board, out best) || score > best)
-		{
-			bestScores[board] = score;
-		}
-
 		if (IsAuthenticated)
 		{
 			Social.ReportScore(score, board, null);

@@ -4,7 +4,7 @@ using System;
 // mission accepted at the mission stand asks for a score in one run; reaching it pays the reward.
 public class Mission
 {
-	public static readonly Mission Instance = new Mission();
+	public static Mission Instance { get; private set; } = new Mission();
 
 	int[] progress = new int[Enum.GetValues(typeof(MissionInfo.ActionType)).Length];
 	int targetScore;

@@ -6,9 +6,12 @@ using UnityEngine;
 // rewardText shows. ActiveInstance is the enabled stand.
 public class MissionStand : MonoBehaviour
 {
-	public static MissionStand ActiveInstance { get; private set; }
-
 	static MissionStand s_stand;
+
+	public static MissionStand ActiveInstance
+	{
+		get { return s_stand != null && s_stand.isActiveAndEnabled ? s_stand : null; }
+	}
 
 	public FontRenderer rewardText;
 	public Transform zoomedInMenu;
@@ -21,19 +24,6 @@ public class MissionStand : MonoBehaviour
 	{
 		s_stand = this;
 		rewardText.numberToInsert = reward;
-	}
-
-	void OnEnable()
-	{
-		ActiveInstance = this;
-	}
-
-	void OnDisable()
-	{
-		if (ActiveInstance == this)
-		{
-			ActiveInstance = null;
-		}
 	}
 
 	void Update()

@@ -28,10 +28,9 @@ public class PCFFont
 		sharedMaterial_Flyback = new Material(Shader.Find("PCFFont/Flyback"));
 	}
 
-	// Once a frame: the text animations read the game's unscaled clock from the materials.
+	// Game calls it once a frame; in Unity it gave the text shaders the unscaled clock, which nothing
+	// draws with here.
 	public void Update()
 	{
-		sharedMaterial.SetFloat("_UnscaledTime", Game.unscaledTime);
-		sharedMaterial_Flyback.SetFloat("_UnscaledTime", Game.unscaledTime);
 	}
 }

@@ -18,8 +18,13 @@ public class PersistentLevelChunkPlacer : MonoBehaviour
 	private int laidFromDistance;
 	private int baseChunk;
 
-	public bool allChunksAreLoaded { get; private set; }
+	// The level is laid once a base chunk has been set.
+	public bool allChunksAreLoaded
+	{
+		get { return laidWorld != null; }
+	}
 
+	// liveResurrect (the reset is for a revive) is not used: chunks are kept or dropped the same way.
 	public void SetBaseChunkIndex(int chunkIndex, bool liveResurrect)
 	{
 		var game = Game.Instance;
@@ -52,7 +57,6 @@ public class PersistentLevelChunkPlacer : MonoBehaviour
 		laidFromDistance = game.distanceReachedAtStartScene;
 		baseChunk = chunkIndex;
 		LayChunksUpTo(chunkIndex + chunksAhead);
-		allChunksAreLoaded = true;
 	}
 
 	void Update()

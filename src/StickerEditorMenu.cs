@@ -6,6 +6,8 @@ public class StickerEditorMenu : MonoBehaviour
 {
 	public Vector3 cameraOffset = new Vector3(5f, 2f, 0f);
 
+	bool? childrenShown;
+
 	public bool shouldBeRecording
 	{
 		get { return Game.Instance.IsInStickerEditor; }
@@ -24,6 +26,6 @@ public class StickerEditorMenu : MonoBehaviour
 	// Its UI shows while the menu is (partly) in.
 	void Update()
 	{
-		transform.SetChildrenActive(Game.Instance.stickerEditorMenuAmount > 0);
+		transform.SetChildrenActive(Game.Instance.stickerEditorMenuAmount > 0, ref childrenShown);
 	}
 }

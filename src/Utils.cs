@@ -204,12 +204,19 @@ public static class Utils
 		return children;
 	}
 
-	// Shows or hides a menu's own UI: every child of its object.
-	public static void SetChildrenActive(this Transform parent, bool active)
+	// Shows or hides a menu's own UI, every child of its object, when active differs from shown: the
+	// state the menu last set (null before its first call).
+	public static void SetChildrenActive(this Transform parent, bool active, ref bool? shown)
 	{
-		foreach (var child in parent.EachChildTransform())
+		if (shown == active)
 		{
-			child.gameObject.SetActive(active);
+			return;
+		}
+
+		shown = active;
+		for (int i = 0; i < parent.childCount; i++)
+		{
+			parent.GetChild(i).gameObject.SetActive(active);
 		}
 	}
 
@@ -244,8 +251,10 @@ public static class Utils
 	{
 	}
 
-	// Would send the clip's animation events between the two times; the stand-in's clips carry no events.
+	// Fires the events of the state's clip timed after fromTime and up to toTime on the target's scripts: the
+	// clip is sampled at speed 0, so its Animation fires none itself.
 	public static void TriggerAnimationEvents(float fromTime, float toTime, GameObject target, AnimationState state)
 	{
+		target.GetComponent<Animation>().SendEvents(state, fromTime, toTime);
 	}
 }

@@ -54,7 +54,9 @@ public class World : ScriptableObject
 		{
 			if (s_worlds == null)
 			{
-				s_worlds = new World[6];
+				// The real worlds: the WorldType values below RandomWorld.
+				var types = Array.FindAll((WorldType[])Enum.GetValues(typeof(WorldType)), t => t < WorldType.RandomWorld);
+				s_worlds = new World[types.Length];
 				for (int i = 0; i < s_worlds.Length; i++)
 				{
 					s_worlds[i] = Resources.Load<World>("Worlds/" + (WorldType)i);
@@ -71,9 +73,10 @@ public class World : ScriptableObject
 		get { return worlds[Utils.Mod(Inventory.Instance.SelectedWorldType.Value, worlds.Length)]; }
 	}
 
+	// The world of that type, else null (RandomWorld and AllWorlds are choices, not worlds).
 	public static World GetWorldForType(WorldType type)
 	{
-		return Array.Find(worlds, w => w.worldType == type);
+		return (int)type < worlds.Length ? worlds[(int)type] : null;
 	}
 
 	public static int NumberOfUnlockedWorlds()

@@ -12,6 +12,7 @@ public class WorldSelectMenu : MonoBehaviour
 	public float velocity;
 
 	float scroll;
+	bool? childrenShown;
 
 	public Vector3 desiredCameraPosition
 	{
@@ -26,7 +27,7 @@ public class WorldSelectMenu : MonoBehaviour
 	// Runs every frame: the menu's canvas shows while the menu is (partly) in.
 	public void UpdateMenu()
 	{
-		transform.SetChildrenActive(Game.Instance.worldSelectMenuAmount > 0);
+		transform.SetChildrenActive(Game.Instance.worldSelectMenuAmount > 0, ref childrenShown);
 
 		velocity = (Inventory.Instance.SelectedWorldType.Value - scroll) * (1 - Mathf.Pow(0.9f, Game.unscaledDeltaTime * 60));
 		scroll += velocity;

@@ -6,7 +6,5 @@ namespace UnityEngine.Purchasing
 		ProductCollection products { get; }
 
 		void InitiatePurchase(Product product);
-
-		void InitiatePurchase(string productId);
 	}
 }

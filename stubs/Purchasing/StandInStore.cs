@@ -21,11 +21,6 @@ namespace UnityEngine.Purchasing
 			listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable);
 		}
 
-		public void InitiatePurchase(string productId)
-		{
-			InitiatePurchase(products.WithID(productId));
-		}
-
 		public T GetExtension<T>()
 		{
 			return (T)(object)this;

@@ -29,8 +29,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string clipName => playing?.name;
-
 		public bool isPlaying => playing != null && (Time.time - playStartTime) * playing.speed < playing.length;
 
 		public bool Play(string name)
@@ -62,18 +60,25 @@ namespace UnityEngine
 			Stop();
 		}
 
-		// Fires the events passed since the last frame, as a SendMessage to every script on the object.
+		// Fires the events passed since the last frame.
 		void Update()
 		{
 			if (playing == null || playing.speed == 0f) return;
-			AnimationState state = playing;
-			float to = Mathf.Min((Time.time - playStartTime) * state.speed, state.length);
-			foreach (AnimationEvent evt in state.clip.events)
-				if (evt.time > eventsFiredTo && evt.time <= to)
-					foreach (Component c in gameObject.GetComponents<Component>())
-						if (c is MonoBehaviour b && b != this && b.isActiveAndEnabled && playing == state)
-							Engine.Send(b, evt.functionName);
+			float to = Mathf.Min((Time.time - playStartTime) * playing.speed, playing.length);
+			SendEvents(playing, eventsFiredTo, to);
 			eventsFiredTo = to;
+		}
+
+		// Fires the state's clip events timed after from and up to to, as a SendMessage to every script on the object;
+		// it stops once an event stops the clip playing or plays another. (Not Unity's: the game fires a sampled clip's events by hand.)
+		public void SendEvents(AnimationState state, float from, float to)
+		{
+			AnimationState wasPlaying = playing;
+			foreach (AnimationEvent evt in state.clip.events)
+				if (evt.time > from && evt.time <= to)
+					foreach (Component c in gameObject.GetComponents<Component>())
+						if (c is MonoBehaviour b && b != this && b.isActiveAndEnabled && playing == wasPlaying)
+							Engine.Send(b, evt.functionName);
 		}
 	}
 }

@@ -10,7 +10,5 @@ namespace UnityEngine
 		public float time;
 		public float length = 1f; // the clip length is not known here: one second unless set
 		public AnimationClip clip = new AnimationClip();
-
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 	}
 }

@@ -33,9 +33,5 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir)
 		{
 		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
 	}
 }

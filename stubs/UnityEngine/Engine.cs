@@ -48,7 +48,6 @@ namespace UnityEngine
 			s_PendingDestroy.Clear();
 			foreach (var o in pending)
 				DestroyNow(o);
-			Input.EndFrame();
 		}
 
 		// Destroys every object (OnDisable, OnDestroy) and clears Resources, Time, Input and Screen.
@@ -94,19 +93,6 @@ namespace UnityEngine
 			foreach (var b in s_Behaviours.ToArray())
 				if (!b.m_Destroyed && b.m_Awoken && !b.m_GameObject.m_IsAsset && b.m_GameObject.activeInHierarchy)
 					Send(b, message, args);
-		}
-
-		internal static void MarkAsset(GameObject go)
-		{
-			go.m_IsAsset = true;
-			foreach (var c in go.m_Components)
-				if (c is MonoBehaviour b)
-				{
-					StopCoroutines(b);
-					b.m_OnEnableCalled = false;
-				}
-			foreach (var t in go.transform.m_Children)
-				MarkAsset(t.m_GameObject);
 		}
 
 		internal static IEnumerable<Component> LiveComponents()
@@ -210,6 +196,12 @@ namespace UnityEngine
 		static void Disable(MonoBehaviour b)
 		{
 			StopCoroutines(b);
+			SendOnDisable(b);
+		}
+
+		// OnDisable, if it had OnEnable.
+		static void SendOnDisable(MonoBehaviour b)
+		{
 			if (b.m_OnEnableCalled)
 			{
 				b.m_OnEnableCalled = false;
@@ -224,11 +216,8 @@ namespace UnityEngine
 				if ((object)b.m_GameObject != null && b.m_GameObject.activeInHierarchy)
 					Wake(b);
 			}
-			else if (b.m_OnEnableCalled)
-			{
-				b.m_OnEnableCalled = false;
-				Send(b, "OnDisable");
-			}
+			else
+				SendOnDisable(b);
 		}
 
 		internal static void DestroyNow(Object o)
@@ -249,11 +238,7 @@ namespace UnityEngine
 			else if (o is Component c)
 			{
 				if (c is MonoBehaviour b)
-				{
-					Disable(b);
-					if (b.m_Awoken)
-						Send(b, "OnDestroy");
-				}
+					SendOnDestroy(b);
 				c.m_GameObject.m_Components.Remove(c);
 				c.m_Destroyed = true;
 			}
@@ -267,15 +252,20 @@ namespace UnityEngine
 			foreach (var c in go.m_Components.ToArray())
 			{
 				if (c is MonoBehaviour b)
-				{
-					StopCoroutines(b);
-					if (b.m_Awoken)
-						Send(b, "OnDestroy");
-				}
+					SendOnDestroy(b);
 				c.m_Destroyed = true;
 			}
 			foreach (var t in go.transform.m_Children.ToArray())
 				Finish(t.m_GameObject);
+		}
+
+		// A behaviour going away: its coroutines stop, OnDisable if it had OnEnable (a destroyed object's were already
+		// disabled), OnDestroy if it had Awake.
+		static void SendOnDestroy(MonoBehaviour b)
+		{
+			Disable(b);
+			if (b.m_Awoken)
+				Send(b, "OnDestroy");
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

@@ -7,10 +7,8 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly bool[] s_Mouse = new bool[3];
-		static readonly bool[] s_MousePrev = new bool[3];
 		static HashSet<KeyCode> s_Queued = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
-		static HashSet<KeyCode> s_PrevKeys = new HashSet<KeyCode>();
 
 		public static bool touchSupported
 		{
@@ -44,16 +42,6 @@ namespace UnityEngine
 			return s_Mouse[button];
 		}
 
-		public static bool GetMouseButtonDown(int button)
-		{
-			return s_Mouse[button] && !s_MousePrev[button];
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return !s_Mouse[button] && s_MousePrev[button];
-		}
-
 		public static bool GetKey(KeyCode key)
 		{
 			return s_Keys.Contains(key);
@@ -64,67 +52,28 @@ namespace UnityEngine
 			return s_Keys.Contains(key);
 		}
 
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return s_PrevKeys.Contains(key) && !s_Keys.Contains(key);
-		}
-
-		public static bool GetKey(string name)
-		{
-			return GetKey(KeyFromName(name));
-		}
-
 		public static bool GetKeyDown(string name)
 		{
 			return GetKeyDown(KeyFromName(name));
 		}
 
-		public static bool GetKeyUp(string name)
-		{
-			return GetKeyUp(KeyFromName(name));
-		}
-
-		// Unity's key names: one character is its own key ("r", "\\", "1"), else a word.
+		// Unity's key names: one character is its own key ("r", "\\", "1"); the game asks for no word names.
 		static KeyCode KeyFromName(string name)
 		{
-			if (name.Length == 1)
-				return (KeyCode)char.ToLowerInvariant(name[0]);
-			switch (name)
-			{
-				case "escape": return KeyCode.Escape;
-				case "space": return KeyCode.Space;
-				case "return": return KeyCode.Return;
-				case "backspace": return KeyCode.Backspace;
-				case "tab": return KeyCode.Tab;
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
-				case "left shift": return KeyCode.LeftShift;
-				case "right shift": return KeyCode.RightShift;
-			}
-			return KeyCode.None;
+			return name.Length == 1 ? (KeyCode)char.ToLowerInvariant(name[0]) : KeyCode.None;
 		}
 
 		internal static void BeginFrame()
 		{
-			s_PrevKeys = s_Keys;
 			s_Keys = s_Queued;
 			s_Queued = new HashSet<KeyCode>();
-		}
-
-		internal static void EndFrame()
-		{
-			Array.Copy(s_Mouse, s_MousePrev, s_Mouse.Length);
 		}
 
 		internal static void Reset()
 		{
 			Array.Clear(s_Mouse);
-			Array.Clear(s_MousePrev);
 			s_Queued.Clear();
 			s_Keys.Clear();
-			s_PrevKeys.Clear();
 		}
 	}
 }

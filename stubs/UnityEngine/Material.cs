@@ -19,7 +19,6 @@ namespace UnityEngine
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		public void CopyPropertiesFromMaterial(Material source)
 		{
@@ -35,7 +34,5 @@ namespace UnityEngine
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
 		public Texture GetTexture(string name) => Get<Texture>(name, null);
 		public void SetVector(string name, Vector4 value) { properties[name] = value; }
-		public Vector4 GetVector(string name) => Get(name, Vector4.zero);
-		public bool HasProperty(string name) => properties.ContainsKey(name);
 	}
 }

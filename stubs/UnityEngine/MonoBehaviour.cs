@@ -19,10 +19,5 @@ namespace UnityEngine
 			if (routine != null)
 				routine.m_Done = true;
 		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this);
-		}
 	}
 }

@@ -174,7 +174,15 @@ namespace UnityEngine
 		{
 			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(ScriptableObject) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					f.SetValue(to, CopyValue(f.GetValue(from), map));
+					if (Copied(f))
+						f.SetValue(to, CopyValue(f.GetValue(from), map));
+		}
+
+		// Unity copies the serialized fields; the others keep what the copy's constructor gave them. The stand-ins' own
+		// fields are the engine's state (a colour, a curve's keys), which Unity copies too.
+		static bool Copied(FieldInfo f)
+		{
+			return f.DeclaringType.Assembly == typeof(Object).Assembly || Resources.IsSerialized(f);
 		}
 
 		static object CopyValue(object v, Dictionary<object, object> map)
@@ -210,11 +218,12 @@ namespace UnityEngine
 			}
 			if (!type.IsDefined(typeof(SerializableAttribute), false) || type.Assembly == typeof(object).Assembly)
 				return v;
-			var copy = RuntimeHelpers.GetUninitializedObject(type);
+			var copy = Activator.CreateInstance(type, true);
 			map[v] = copy;
 			for (var t = type; t != null && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					f.SetValue(copy, CopyValue(f.GetValue(v), map));
+					if (Copied(f))
+						f.SetValue(copy, CopyValue(f.GetValue(v), map));
 			return copy;
 		}
 	}

@@ -17,8 +17,6 @@ namespace UnityEngine
 			else ignoredLayerPairs.Remove(pair);
 		}
 
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayerPairs.Contains(layer1 < layer2 ? (layer1, layer2) : (layer2, layer1));
-
 		public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = -1) => false;
 
 		public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = -1) => 0;

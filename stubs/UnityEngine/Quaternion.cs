@@ -109,14 +109,6 @@ namespace UnityEngine
 			return mag < Mathf.Epsilon ? identity : new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
 		}
 
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = MathF.Min(MathF.Abs(Dot(a, b)), 1f);
-			return dot > 0.999999f ? 0f : MathF.Acos(dot) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
 		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
 		{
 			float sign = Dot(a, b) < 0f ? -1f : 1f;

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 
 		public bool Create() => true;
-		public void Release() { }
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default) => new RenderTexture(width, height, depthBuffer, format);
 		public static void ReleaseTemporary(RenderTexture temp) { }

@@ -13,9 +13,15 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
-			Engine.Send(so, "Awake");
-			Engine.Send(so, "OnEnable");
+			so.Wake();
 			return so;
+		}
+
+		// What a new instance gets, made in code or loaded: Awake, then OnEnable.
+		internal void Wake()
+		{
+			Engine.Send(this, "Awake");
+			Engine.Send(this, "OnEnable");
 		}
 	}
 }

@@ -12,10 +12,5 @@ namespace UnityEngine
 		public static Shader Find(string name) => new Shader { name = name };
 
 		public static void SetGlobalVector(string name, Vector4 value) { globals[name] = value; }
-		public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
-		public static void SetGlobalColor(string name, Color value) { globals[name] = value; }
-		public static Vector4 GetGlobalVector(string name) => globals.TryGetValue(name, out object v) && v is Vector4 r ? r : Vector4.zero;
-		public static float GetGlobalFloat(string name) => globals.TryGetValue(name, out object v) && v is float r ? r : 0f;
-		public static Color GetGlobalColor(string name) => globals.TryGetValue(name, out object v) && v is Color r ? r : Color.clear;
 	}
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
 		}
 
 		public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
 		public void Apply() { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double s_Time, s_UnscaledTime, s_FixedTime, s_Realtime;
+		internal static double s_Time, s_UnscaledTime, s_FixedTime;
 		internal static float s_DeltaTime, s_UnscaledDeltaTime;
 		internal static bool s_InFixed;
 
@@ -29,7 +29,7 @@ namespace UnityEngine
 
 		public static float realtimeSinceStartup
 		{
-			get { return (float)s_Realtime; }
+			get { return (float)s_UnscaledTime; }
 		}
 
 		public static float timeScale { get; set; } = 1f;
@@ -43,14 +43,13 @@ namespace UnityEngine
 			frameCount++;
 			s_UnscaledDeltaTime = dt;
 			s_UnscaledTime += dt;
-			s_Realtime += dt;
 			s_DeltaTime = dt * timeScale;
 			s_Time += s_DeltaTime;
 		}
 
 		internal static void Reset()
 		{
-			s_Time = s_UnscaledTime = s_FixedTime = s_Realtime = 0;
+			s_Time = s_UnscaledTime = s_FixedTime = 0;
 			s_DeltaTime = s_UnscaledDeltaTime = 0;
 			s_InFixed = false;
 			timeScale = 1f;

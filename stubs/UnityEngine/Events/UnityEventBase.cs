@@ -7,7 +7,5 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		protected readonly List<Delegate> listeners = new List<Delegate>();
-
-		public void RemoveAllListeners() { listeners.Clear(); }
 	}
 }
