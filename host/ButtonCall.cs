@@ -3,11 +3,11 @@ using System.Reflection;
 using UnityEngine;
 
 // What a button's onClick entry in the scene file did: pressing the MeshButton beside it calls a
-// public method of a component with fixed arguments. Instantiate points target at the copy's own
+// public method of a component (or of an asset, such as Translations) with fixed arguments. Instantiate points target at the copy's own
 // component, as Unity does for a prefab's buttons.
 public class ButtonCall : MonoBehaviour
 {
-	public Component target;
+	public UnityEngine.Object target;
 	public string method;
 	public object[] args = new object[0];
 
@@ -27,8 +27,8 @@ public class ButtonCall : MonoBehaviour
 		m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
 	}
 
-	// The first public method of the component with that name and that many parameters, else null.
-	public static MethodInfo FindMethod(Component component, string name, int parameterCount)
+	// The first public method of the object with that name and that many parameters, else null.
+	public static MethodInfo FindMethod(UnityEngine.Object component, string name, int parameterCount)
 	{
 		foreach (var m in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
 		{

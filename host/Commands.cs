@@ -36,6 +36,8 @@ public static class Commands
 				case "key":
 					Input.PressKey(Enum.Parse<KeyCode>(parts[1], true));
 					return null;
+				case "tap":
+					return Tap(parts[1]);
 				case "press":
 					return Press(parts[1], parts.Length > 2 ? parts[2] : null);
 				case "ktplay-reward":
@@ -82,6 +84,22 @@ public static class Commands
 		var args = arg == null ? new object[0] : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
 		var result = m.Invoke(component, BindingFlags.DoNotWrapExceptions, null, args, null);
 		return m.ReturnType == typeof(void) ? null : methodName + ": " + result;
+	}
+
+	// Taps the button of that name that the screen shows now, as the player does: the button's
+	// own checks (interactable, shown) hold.
+	static string Tap(string name)
+	{
+		foreach (var button in UnityEngine.Object.FindObjectsOfType<MeshButton>())
+		{
+			if (button.name == name)
+			{
+				button.OnPressed();
+				return null;
+			}
+		}
+
+		return "No button " + name + " on the screen";
 	}
 
 	// The live component of that class, else one under the scene root that is switched off.

@@ -130,6 +130,10 @@ public static class Scene
 		Button("Credits", settingsMenu, game, "set_IsViewingCredits", true);
 		Button("Back", settingsMenu, game, "ExitSettings");
 		Button("Back", game.settingsLanguageCanvas.transform, game, "ExitSettings");
+		foreach (Translations.SupportedLanguage language in Enum.GetValues(typeof(Translations.SupportedLanguage)))
+		{
+			Button(language.ToString(), game.settingsLanguageCanvas.transform, Translations.Instance, "set_currentLanguage", language);
+		}
 		Button("Back", game.settingsCreditsBack.transform, game, "ExitSettings");
 
 		game.worldSelectMenu = Add<WorldSelectMenu>("WorldSelectMenu", r);
@@ -469,13 +473,13 @@ public static class Scene
 		return go;
 	}
 
-	static MeshButton Button(string name, Transform parent, Component target, string method, params object[] args)
+	static MeshButton Button(string name, Transform parent, UnityEngine.Object target, string method, params object[] args)
 	{
 		return Wire(Obj(name, parent, typeof(RectTransform)), target, method, args);
 	}
 
 	// Makes the object a button whose onClick calls target.method(args).
-	static MeshButton Wire(GameObject go, Component target, string method, params object[] args)
+	static MeshButton Wire(GameObject go, UnityEngine.Object target, string method, params object[] args)
 	{
 		var button = go.AddComponent<MeshButton>();
 		var call = go.AddComponent<ButtonCall>();

@@ -51,6 +51,7 @@ public class Translations : ScriptableObject
 			int value = Inventory.Instance.CurrentLanguage.Value;
 			return value < 0 || value >= NumLanguages ? SupportedLanguage.English : (SupportedLanguage)value;
 		}
+		set { Inventory.Instance.CurrentLanguage.Value = (int)value; }
 	}
 
 	public void CycleLanguage()

@@ -75,6 +75,19 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheLanguageScreenSavesTheLanguageTapped()
+	{
+		Start();
+		Press("Game.set_IsInSettings true");
+		Assert.Equal("No button ChineseTraditional on the screen", Commands.Run("tap ChineseTraditional"));
+		Commands.Run("tap Language");
+		Commands.Run("frames 90");
+		Assert.Null(Commands.Run("tap ChineseTraditional"));
+		Assert.Equal(Translations.SupportedLanguage.ChineseTraditional, Translations.Instance.currentLanguage);
+		Assert.Equal(2, PlayerPrefs.GetInt("CurrentLanguage"));
+	}
+
+	[Fact]
 	public void WorldSelectMidRunEndsTheRunUncountedAndAnUnlockedWorldReloadsTheScene()
 	{
 		var game = Start();
