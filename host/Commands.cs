@@ -143,6 +143,8 @@ public static class Commands
 			+ "\nbest score: " + inventory.BestScore.Value
 			+ "\ngames played: " + inventory.Games.Value
 			+ "\nplayer: " + (biped != null && !biped.hasFallenOver ? "alive" : "fallen")
+			+ (biped != null ? ", wearing " + string.Join(", ", Array.ConvertAll(biped.wornCharacters, i => CharacterProperties.GetCharacterProperties(i).name)) + " (legs, body, head)" : "")
+			+ (game.IsInCharacterSelect ? "\ncharacter in front: " + game.characterTurnTable.currentCharacter.name : "")
 			+ "\nbuttons: " + string.Join(", ", buttons);
 	}
 }

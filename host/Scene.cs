@@ -161,6 +161,10 @@ public static class Scene
 		game.characterTurnTable.transform.position = new Vector3(0, 0, -6);
 		var characterCanvas = Canvas("CharacterSelectCanvas", game.characterTurnTable.transform).transform;
 		Button("Back", characterCanvas, game, "set_IsInCharacterSelect", false);
+		Button("Previous", characterCanvas, game.characterTurnTable, "Turn", -1);
+		Button("Next", characterCanvas, game.characterTurnTable, "Turn", 1);
+		Button("Choose", characterCanvas, game.characterTurnTable, "Choose");
+		Button("Buy", characterCanvas, game.characterTurnTable, "Buy");
 		Button("Badges", characterCanvas, game, "set_IsInBadgeSelect", true);
 		Button("Stickers", characterCanvas, game, "set_IsInStickerEditor", true);
 		game.badgeSelectMenu = Add<BadgeSelectMenu>("BadgeSelectMenu", gameScene);

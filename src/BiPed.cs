@@ -58,6 +58,9 @@ public class BiPed : MonoBehaviour
 	public float unscaledTimeOfDeath;
 	public int numberOfRevives;
 	public bool isReversingDeath;
+	// The character each slice is worn from (an index in GlobalReferences.characters, by
+	// CharacterSlice.Type), chosen in character select.
+	public int[] wornCharacters = new int[(int)CharacterSlice.Type.Count];
 	public float amountThroughResurection;
 	public BodyPart footThatCausedDeath;
 	public Vector3 wasHitByCarAtPoint = new Vector3(-10000, 0, 0);
@@ -146,6 +149,11 @@ public class BiPed : MonoBehaviour
 		{
 			var prefab = GlobalReferences.Instance.defaultBiPedPrefab;
 			biped = prefab != null ? Instantiate(prefab) : new GameObject("BiPed").AddComponent<BiPed>();
+		}
+
+		for (int type = 0; type < biped.wornCharacters.Length; type++)
+		{
+			biped.wornCharacters[type] = Inventory.GetSelectionValueForSliceType(type).Value;
 		}
 
 		biped.RebaseWholeBody(Game.Instance.characterSpawnOffset, Quaternion.identity);

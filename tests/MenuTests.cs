@@ -88,6 +88,29 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void CharacterSelectChoosesTheUnlockedSlicesForTheNextRunAndRefusesALockedCharacter()
+	{
+		var game = Start();
+		var inventory = Inventory.Instance;
+		inventory.GetItem("character.pirate.legs").Value = -1;
+		inventory.GetItem("character.pirate.head").Value = -1;
+		Press("MainButtons.ShowLimitedOfferPressed");
+		Assert.Equal("Astronaut", game.characterTurnTable.currentCharacter.name);
+
+		Commands.Run("tap Choose");
+		Commands.Run("tap Buy");
+		Assert.Equal(0, inventory.SelectedCharacter.Value);
+		Assert.Equal(0, inventory.GetItem("character.astronaut.body").Value);
+		Commands.Run("tap Previous");
+		Commands.Run("tap Previous");
+		Commands.Run("tap Choose");
+		Press("Game.set_IsInCharacterSelect false");
+		Press("MainButtons.RestartGame");
+		Assert.Equal(1, inventory.SelectedCharacter.Value);
+		Assert.Equal(new[] { 1, 0, 1 }, BiPed.Instance.wornCharacters);
+	}
+
+	[Fact]
 	public void WorldSelectMidRunEndsTheRunUncountedAndAnUnlockedWorldReloadsTheScene()
 	{
 		var game = Start();
