@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // The prize launcher: a launch (paid with coins at the machine, or given by an ad, a purchase or a
-// gift) spins for a while, then unlocks one random locked character slice (its unlock value set to
+// gift) spins for a while, then unlocks one locked character slice (its unlock value set to
 // 1); the last slice of a character unlocks the character. The camera frames the machine from its
 // own position.
 public class CharacterLauncherMachine : MonoBehaviour
@@ -98,24 +98,58 @@ public class CharacterLauncherMachine : MonoBehaviour
 		hasStartedLaunch = false;
 		Yodo1AdManager.instance.refreshGachaAdButtonRetry();
 
+		// A holiday gift's launch gives its slot (0 legs, 1 body, 2 head) of the God of Wealth; any
+		// other a locked slice of the most common (lowest rarity) group that still has one, picked by
+		// the saved value, which is then drawn anew.
+		var inventory = Inventory.Instance;
+		var control = Game.Instance.yodo1Control;
+		CharacterSliceProperties prize = null;
 		var locked = new List<CharacterSliceProperties>();
-		for (int c = 0; c < CharacterProperties.NumCharacters; c++)
+		int lowest = int.MaxValue;
+		foreach (var cprops in GlobalReferences.Instance.characters)
 		{
-			var cprops = CharacterProperties.GetCharacterProperties(c);
-			for (int t = 0; cprops != null && t < (int)CharacterSlice.Type.Count; t++)
+			if (cprops != null && control.CNYLaunchIndex >= 0 && cprops.baseProductName == "character.godofwealth")
 			{
-				var slice = cprops.GetPropertiesForSliceType((CharacterSlice.Type)t);
-				if (slice.unlockedValue.Value == 0)
+				prize = cprops.GetPropertiesForSliceType((CharacterSlice.Type)control.CNYLaunchIndex);
+			}
+			else if (cprops != null && control.CNYLaunchIndex < 0 && cprops.rarity < lowest && LockedSlices(cprops).Count > 0)
+			{
+				lowest = cprops.rarity;
+				locked.Clear();
+				foreach (var grouped in GlobalReferences.Instance.GetCharacterRarityCollection(lowest).list)
 				{
-					locked.Add(slice);
+					locked.AddRange(LockedSlices(grouped));
 				}
 			}
 		}
 
+		control.CNYLaunchIndex = -1;
 		if (locked.Count > 0)
 		{
-			locked[Random.Range(0, locked.Count)].unlockedValue.Value = 1;
-			Inventory.Instance.CharacterUnlockCount.Value++;
+			prize = locked[inventory.RandomValueForNextCharacterUnlock.Value % locked.Count];
+			inventory.RandomValueForNextCharacterUnlock.Value = Random.Range(0, int.MaxValue);
 		}
+
+		if (prize != null && prize.unlockedValue.Value == 0)
+		{
+			prize.unlockedValue.Value = 1;
+			inventory.CharacterUnlockCount.Value++;
+		}
+	}
+
+	// A character's locked slices; one sold whole (premiumProductName) gives none.
+	static List<CharacterSliceProperties> LockedSlices(CharacterProperties cprops)
+	{
+		var locked = new List<CharacterSliceProperties>();
+		for (int t = 0; Utils.IsNullOrEmpty(cprops.premiumProductName) && t < (int)CharacterSlice.Type.Count; t++)
+		{
+			var slice = cprops.GetPropertiesForSliceType((CharacterSlice.Type)t);
+			if (slice.unlockedValue.Value == 0)
+			{
+				locked.Add(slice);
+			}
+		}
+
+		return locked;
 	}
 }

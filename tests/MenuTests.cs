@@ -124,21 +124,42 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void APrizeMachineLaunchCostsAHundredCoinsAndUnlocksASlice()
+	public void APrizeMachineLaunchCostsAHundredCoinsAndUnlocksTheSavedValuesSliceOfTheCommonestGroup()
 	{
 		var game = Start(150);
+		// The pirate (rarity 1) is owned: 5 picks among the astronaut's slices, not the dog onesie's too.
+		foreach (var slice in new[] { "legs", "body", "head" })
+		{
+			Inventory.Instance.GetItem("character.pirate." + slice).Value = -1;
+		}
+		Inventory.Instance.RandomValueForNextCharacterUnlock.Value = 5;
 		Press("MainButtons.WinAPrizeButtonPressed");
 		Assert.Equal(MenuState.LauncherSelect, game.menuState);
 
 		Commands.Run("press CharacterLauncherMachine.Launch");
 		Commands.Run("frames 250");
 		Assert.Equal(50, Inventory.Instance.Coins.Value);
+		Assert.Equal(1, Inventory.Instance.GetItem("character.astronaut.head").Value);
+		Assert.NotEqual(5, Inventory.Instance.RandomValueForNextCharacterUnlock.Value);
 		Assert.Equal(1, Inventory.Instance.CharacterUnlockCount.Value);
 		Assert.Equal(1, Inventory.Instance.WinAPrizePurchaseCount.Value);
 
 		Commands.Run("press CharacterLauncherMachine.Launch");
 		Commands.Run("frames 250");
 		Assert.Equal(1, Inventory.Instance.CharacterUnlockCount.Value);
+	}
+
+	[Fact]
+	public void TheHolidaysThirdGiftLaunchesTheGodOfWealthsBody()
+	{
+		var game = Start();
+		Inventory.Instance.Yodo1HolidayUnlocked.Bool = true;
+		Inventory.Instance.Yodo1HolidayGiftsOpened.Value = 3;
+		Press("Game.set_IsInHolidayMenu true");
+		Press("HolidayMenu.GiveGift 2");
+		Commands.Run("frames 60");
+		Assert.Equal(1, Inventory.Instance.GetItem("character.godofwealth.body").Value);
+		Assert.Equal(-1, game.yodo1Control.CNYLaunchIndex);
 	}
 
 	[Fact]
