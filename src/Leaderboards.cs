@@ -1,7 +1,6 @@
 using UnityEngine;
 
-// The game's leaderboards, over the platform's game service (Unity's Social API). There is no
-// sign-in service on this build, so the player is never authenticated and nothing is reported.
+// The game's leaderboards, over the platform's game service (Unity's Social API).
 public static class Leaderboards
 {
 	public const string Scores = "leaderboard.scores";

@@ -3,22 +3,26 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
 // Purchases (completed only by the test's own ProcessPurchase), the free gift, the holiday menu,
-// gift codes and KTPlay, on the host's scene.
+// gift codes, KTPlay and the game service, on the host's scene; what the game prints goes to log.
 public class PurchaseTests : IDisposable
 {
 	const string NewYear = "\"chineseNewYearDate\": {\"chineseNewYearDate\": [{\"chineseNewYearActive\": \"on\", \"startDate\": \"2020.1.1\", \"endDate\": \"2099.1.1\"}]}";
 	readonly string paramsFile = Path.GetTempFileName();
+	readonly TextWriter stdout = Console.Out;
+	readonly StringWriter log = new StringWriter();
 
 	// A player past the tutorial, these online parameters, and the scene's first seconds.
 	Game Boot(string parameters = "", int giftsOpened = 0)
 	{
 		File.WriteAllText(paramsFile, "{" + parameters + "}");
 		Environment.SetEnvironmentVariable("YODO1_PARAMS", paramsFile);
+		Console.SetOut(log);
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("City_DistanceReached", 140);
 		PlayerPrefs.SetInt("GiftsOpened", giftsOpened);
@@ -29,6 +33,7 @@ public class PurchaseTests : IDisposable
 
 	public void Dispose()
 	{
+		Console.SetOut(stdout);
 		Environment.SetEnvironmentVariable("YODO1_PARAMS", null);
 		UnbiasedTime.overrideTime = default;
 		File.Delete(paramsFile);
@@ -66,6 +71,7 @@ public class PurchaseTests : IDisposable
 		bool paid = false;
 		Inventory.Instance.PurchaseProduct(Inventory.GetProduct("currency.coinpack.500"), () => paid = true);
 		Commands.Run("press HolidayMenu.BuyAllItems");
+		Commands.Run("frames 1");
 		Assert.False(paid || Inventory.Instance.isPerformingPurchase || Inventory.Instance.Yodo1HolidayUnlocked.Bool);
 		Assert.Equal(0, Inventory.Instance.Coins.Value);
 		Assert.False(Inventory.Instance.TimeOfLastPurchase.HasBeenSet);
@@ -101,14 +107,29 @@ public class PurchaseTests : IDisposable
 		Buy("steppypants.cny.presents.small");
 		Assert.True(SliceUnlocked("character.godofwealth", CharacterSlice.Type.Head));
 
-		// Any other product runs the purchase's own callback, once.
+		// Any other product runs the purchase's own callback, once; the purchase under way has its
+		// receipt's json and signature validated, unless the signature is empty.
 		int calls = 0;
-		var starterPack = new Product(new ProductDefinition("starterpack", "starterpack", ProductType.Consumable), null);
+		var starterPack = StarterPack("c2ln");
 		inventory.PurchaseProduct(starterPack, () => calls++);
 		Assert.Equal(0, calls);
 		inventory.ProcessPurchase(new PurchaseEventArgs(starterPack));
 		inventory.ProcessPurchase(new PurchaseEventArgs(starterPack));
 		Assert.Equal(1, calls);
+		Assert.Contains("validateInAppPurchase_GooglePlay YOUR_GOOGLE_PLAY_PUBLIC_KEY, c2ln, {\"orderId\":\"GPA.1\"}, 0.99, USD", log.ToString());
+		log.GetStringBuilder().Clear();
+		var unsigned = StarterPack("");
+		inventory.PurchaseProduct(unsigned);
+		inventory.ProcessPurchase(new PurchaseEventArgs(unsigned));
+		Assert.DoesNotContain("validateInAppPurchase", log.ToString());
+	}
+
+	// A product bought on Google Play: Unity IAP's receipt, whose Payload holds the purchase's json and signature.
+	static Product StarterPack(string signature)
+	{
+		string payload = JsonSerializer.Serialize(new { json = "{\"orderId\":\"GPA.1\"}", signature });
+		return new Product(new ProductDefinition("starterpack", "starterpack", ProductType.Consumable), new ProductMetadata("$0.99", "starterpack", "", "USD", 0.99m),
+			JsonSerializer.Serialize(new { Store = "GooglePlay", TransactionID = "GPA.1", Payload = payload }));
 	}
 
 	[Fact]
@@ -200,6 +221,17 @@ public class PurchaseTests : IDisposable
 	}
 
 	[Fact]
+	public void ARunsScoreAndDistanceGoToTheGameServiceWhoseBoardShows()
+	{
+		Boot();
+		EndARun();
+		Commands.Run("tap Leaderboard");
+		Assert.Contains("Social: ReportScore leaderboard.scores 0", log.ToString());
+		Assert.Contains("Social: ReportScore leaderboard.distancereached 140", log.ToString());
+		Assert.Contains("Social: ShowLeaderboardUI", log.ToString());
+	}
+
+	[Fact]
 	public void HolidayGiftsOpenInOrderOneADay()
 	{
 		UnbiasedTime.overrideTime = new DateTime(2031, 1, 20, 22, 30, 0);
@@ -236,10 +268,11 @@ public class PurchaseTests : IDisposable
 	[Fact]
 	public void KTPlayShowsWhenEnabledAndGrantsRewardsByKind()
 	{
-		var game = Boot("\"KTPlayEnable\": \"on\"");
-		Assert.True(game.yodo1KTPlaySDKManager.ktplayObj.activeSelf);
-		KTPlay.AvailabilityChanged(true);
-		Assert.True(KTAccountManager.isLoggedIn());
+		Boot("\"KTPlayEnable\": \"on\"");
+		Commands.Run("tap WorldSwitch");
+		Commands.Run("frames 60");
+		Commands.Run("tap KTPlayButton(Clone)");
+		Assert.Contains("[KTPlay] Show", log.ToString());
 
 		foreach (string reward in new[] { "coin 50", "badge.star 1", "badge.unknown 1", "steppypants.packs.onesie.dog 1", "steppypants.character.pirate.body 1" })
 		{

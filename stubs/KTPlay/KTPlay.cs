@@ -1,4 +1,5 @@
-// Stand-in for the KTPlay SDK's KTPlay component: it stores each delegate it is handed; the host and tests fire them as the KTPlay service would.
+// Stand-in for the KTPlay SDK's KTPlay component: it stores each delegate it is handed and, as the SDK does once it is
+// up, reports itself available to the availability delegate; the host and tests fire the others as the KTPlay service would.
 using System;
 using UnityEngine;
 
@@ -65,6 +66,7 @@ public class KTPlay : MonoBehaviour
 	public static void SetAvailabilityChangedDelegate(Action<bool> callback)
 	{
 		availabilityChangedDelegate = callback;
+		callback(IsEnabled());
 	}
 
 	public static void SetDeepLinkDelegate(Action<string> callback)
@@ -91,10 +93,5 @@ public class KTPlay : MonoBehaviour
 	public static void DeepLink(string linkScheme)
 	{
 		deepLinkDelegate?.Invoke(linkScheme);
-	}
-
-	public static void AvailabilityChanged(bool isEnabled)
-	{
-		availabilityChangedDelegate?.Invoke(isEnabled);
 	}
 }

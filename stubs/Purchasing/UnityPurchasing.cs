@@ -10,7 +10,9 @@ namespace UnityEngine.Purchasing
 			Product[] products = builder.products
 				.Select(d => new Product(d, new ProductMetadata("$0.99", d.id, string.Empty, "USD", 0.99m)))
 				.ToArray();
-			StandInStore store = new StandInStore(listener, new ProductCollection(products));
+			StandInStore store = new GameObject("UnityIAP").AddComponent<StandInStore>();
+			store.listener = listener;
+			store.products = new ProductCollection(products);
 			listener.OnInitialized(store, store);
 		}
 	}

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.Social: there is no game service here, so signing in fails, scores are not
-// reported and showing the service's screens only prints.
+// Stand-in for Unity's UnityEngine.Social: a game service that signs the local user in and prints what it is given
+// (each score reported with its board, each of its screens the game asks to show).
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -7,20 +7,24 @@ namespace UnityEngine
 {
 	public static class Social
 	{
-		sealed class NoServiceUser : ILocalUser
+		sealed class LocalUser : ILocalUser
 		{
-			public bool authenticated => false;
+			public bool authenticated { get; private set; }
 
 			public void Authenticate(Action<bool> callback)
 			{
-				Console.WriteLine("Social: no game service, sign-in failed");
-				callback?.Invoke(false);
+				authenticated = true;
+				callback?.Invoke(true);
 			}
 		}
 
-		public static ILocalUser localUser { get; } = new NoServiceUser();
+		public static ILocalUser localUser { get; } = new LocalUser();
 
-		public static void ReportScore(long score, string board, Action<bool> callback) { callback?.Invoke(false); }
+		public static void ReportScore(long score, string board, Action<bool> callback)
+		{
+			Console.WriteLine("Social: ReportScore " + board + " " + score);
+			callback?.Invoke(true);
+		}
 
 		public static void ShowLeaderboardUI() { Console.WriteLine("Social: ShowLeaderboardUI"); }
 
