@@ -1,5 +1,5 @@
-// Stand-in for the KTPlay SDK's KTPlay component: it stores each delegate it is handed and, as the SDK does once it is
-// up, reports itself available to the availability delegate; the host and tests fire the others as the KTPlay service would.
+// Stand-in for the KTPlay SDK's KTPlay component: as the SDK does once it is up, it reports itself available to the
+// availability delegate; it stores each other delegate it is handed, and the host and tests fire them as the service would.
 using System;
 using UnityEngine;
 
@@ -15,7 +15,6 @@ public class KTPlay : MonoBehaviour
 	public static Action viewDidAppearDelegate;
 	public static Action viewDidDisappearDelegate;
 	public static Action<KTPlayReward> didDispatchRewardsDelegate;
-	public static Action<bool> availabilityChangedDelegate;
 	public static Action<string> deepLinkDelegate;
 	public static Action soundStartDelegate;
 	public static Action soundStopDelegate;
@@ -65,7 +64,6 @@ public class KTPlay : MonoBehaviour
 
 	public static void SetAvailabilityChangedDelegate(Action<bool> callback)
 	{
-		availabilityChangedDelegate = callback;
 		callback(IsEnabled());
 	}
 
