@@ -12,7 +12,7 @@ public static class CostumeUpsell
 	{
 		OnesieUpsell.TakeDown(s_stand);
 		var prefab = GlobalReferences.Instance.costumeUpsellPrefab;
-		if (isSceneReload || prefab == null || !prefab.GetComponent<OnesieUpsell>().OnSale)
+		if (prefab == null || !prefab.GetComponent<OnesieUpsell>().OnSale)
 		{
 			return;
 		}

@@ -37,8 +37,11 @@ public class MissionStand : MonoBehaviour
 	public void Open()
 	{
 		Game.Instance.ShowInGameMenu(InGameMenuState.MissionStand);
-		// Beside the accept button: a video that doubles the reward.
-		Yodo1AdManager.instance.showMissionAdButton();
+		// Beside the accept button: a video that doubles the reward, while it is not doubled yet.
+		if (rewardText.numberToInsert == reward)
+		{
+			Yodo1AdManager.instance.showMissionAdButton();
+		}
 	}
 
 	public void Accept()

@@ -81,10 +81,10 @@ public class OnesieUpsell : MonoBehaviour
 		TakeDown(s_onesieStand);
 	}
 
-	// A reload starts the run again at the spawn point: the stand goes up again once the level is in.
+	// A reload starts the run again at the spawn point: the stand goes up again there.
 	public static void ResetScene(Vector3 offset)
 	{
-		TakeDown(s_onesieStand);
+		ShowOnesieUpsell();
 	}
 
 	public void Open()

@@ -14,6 +14,7 @@ public class Score : MonoBehaviour
 	public FontRenderer bestScoreText;
 
 	int scoredGame = -1;
+	int bestAtStart;
 	static Score s_instance;
 
 	public static Score Instance
@@ -93,7 +94,7 @@ public class Score : MonoBehaviour
 		if (score > best.Value)
 		{
 			// The first score ever is a record but not a "new best".
-			if (best.Value > 0)
+			if (bestAtStart > 0)
 			{
 				isNewBest = true;
 			}
@@ -108,6 +109,7 @@ public class Score : MonoBehaviour
 		SetScore(0);
 		totalGameTime = 0;
 		isNewBest = false;
+		bestAtStart = Inventory.Instance.BestScore.Value;
 		UpdateBestScoreText();
 	}
 

@@ -335,6 +335,7 @@ public class Yodo1AdManager : MonoBehaviour
             // The SHOW event is sent only when the button can actually be pressed.
             if (isShowGachaAdButton())
             {
+                adButtonObj.GetComponent<MeshButton>().interactable = true;
                 Yodo1CurrentAnalytics.UnityCustomEvent(Yodo1CurrentAnalytics.UnityAnalytics_VideoFreeGacha, new Dictionary<string, object>()
                 {
                     { Yodo1CurrentAnalytics.UnityAnalytics_VideoRevive, "SHOW"},
@@ -346,8 +347,6 @@ public class Yodo1AdManager : MonoBehaviour
             }
             else
             {
-                // Nothing here sets interactable back to true. The button stays disabled until it
-                // is next created.
                 adButtonObj.GetComponent<MeshButton>().interactable = false;
                 if (gachaAdButtonTimeFR != null)
                 {

@@ -71,6 +71,8 @@ public class AdTests : IDisposable
 		UnbiasedTime.overrideTime = DateTime.Now.AddHours(2);
 		Commands.Run("frames 1");
 		Assert.False(countdown.gameObject.activeSelf);
+		Commands.Run("press MainButtons.WinAPrizeButtonPressed");
+		Assert.True(button.interactable);
 	}
 
 	[Fact]
@@ -131,6 +133,8 @@ public class AdTests : IDisposable
 		Assert.Equal(2 * reward, stand.rewardText.numberToInsert);
 		Assert.False(button.activeSelf);
 		Assert.Equal(1, Inventory.Instance.AdsWatched.Value);
+		Commands.Run("press MissionStand.Open");
+		Assert.False(button.activeSelf);
 	}
 
 	[Fact]

@@ -119,6 +119,7 @@ public class RunTests
 		Assert.False(game.HasEndedGame);
 
 		int score = Score.Instance.score;
+		Assert.True(score >= 2 && !Score.Instance.isNewBest);
 		RunUntil(() => game.mainButtons.CanPressEndGameButton);
 		Commands.Run("press MainButtons.SkipReviveMenuPressed");
 		Commands.Run("frames 1");
@@ -192,7 +193,8 @@ public class RunTests
 		Assert.Equal(99, game.GetDistanceForWorldPosition(BiPed.InstancePos.z));
 		Assert.Equal(0, game.currentSpeedupIndex);
 		Assert.Contains("score: 0", Commands.Run("state"));
-		Assert.Contains("player: alive", Commands.Run("state"));
+		Assert.Matches("player: alive\nbuttons: .*Upsell", Commands.Run("state"));
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<OnesieUpsell>().Length);
 		Assert.False(BiPed.Instance.HasStartedStepping);
 	}
 
@@ -209,6 +211,7 @@ public class RunTests
 		Assert.Equal(100, World.Instance.LastCheckpointDistance);
 		Assert.Equal(Mathf.FloorToInt(Score.Instance.totalGameTime), Inventory.Instance.BestScore.Value);
 		Assert.False(BiPed.Instance.StartRevive());
+		RunUntil(() => Commands.Run("state").Contains("games played: 1\nplayer: fallen\nbuttons: Continue"));
 	}
 
 	[Fact]
