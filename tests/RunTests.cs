@@ -193,7 +193,7 @@ public class RunTests
 		Assert.Equal(99, game.GetDistanceForWorldPosition(BiPed.InstancePos.z));
 		Assert.Equal(0, game.currentSpeedupIndex);
 		Assert.Contains("score: 0", Commands.Run("state"));
-		Assert.Matches("player: alive\nbuttons: .*Upsell", Commands.Run("state"));
+		Assert.Matches("player: alive.*\nbuttons: .*Upsell", Commands.Run("state"));
 		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<OnesieUpsell>().Length);
 		Assert.False(BiPed.Instance.HasStartedStepping);
 	}
@@ -211,7 +211,7 @@ public class RunTests
 		Assert.Equal(100, World.Instance.LastCheckpointDistance);
 		Assert.Equal(Mathf.FloorToInt(Score.Instance.totalGameTime), Inventory.Instance.BestScore.Value);
 		Assert.False(BiPed.Instance.StartRevive());
-		RunUntil(() => Commands.Run("state").Contains("games played: 1\nplayer: fallen\nbuttons: Continue"));
+		RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Commands.Run("state"), "games played: 1\nplayer: fallen.*\nbuttons: Continue"));
 	}
 
 	[Fact]
