@@ -11,8 +11,13 @@ public static class Leaderboards
 		get { return Social.localUser.authenticated; }
 	}
 
+	// At start-up a player who was offered the sign-in before is signed in again without asking.
 	public static void Initialize()
 	{
+		if (Inventory.Instance.HasTriedSignIn.Bool)
+		{
+			AttemptLogin();
+		}
 	}
 
 	public static void AttemptLogin()
