@@ -61,8 +61,9 @@ public class CharacterTurnTable : MonoBehaviour
 		for (int i = 0; startOnFirstMostLockedCharacter && i < CharacterProperties.NumCharacters; i++)
 		{
 			var character = CharacterProperties.GetCharacterProperties(i);
-			int locked = System.Numerics.BitOperations.PopCount((uint)LockedMask(character));
-			if (locked > mostLocked && character.GetPurchaseProductForLockedCombination(LockedMask(character)) != null)
+			int mask = LockedMask(character);
+			int locked = System.Numerics.BitOperations.PopCount((uint)mask);
+			if (locked > mostLocked && character.GetPurchaseProductForLockedCombination(mask) != null)
 			{
 				mostLocked = locked;
 				currentIndex = i;
