@@ -104,7 +104,6 @@ public class CharacterLauncherMachine : MonoBehaviour
 		var inventory = Inventory.Instance;
 		var control = Game.Instance.yodo1Control;
 		CharacterSliceProperties prize = null;
-		var locked = new List<CharacterSliceProperties>();
 		int lowest = int.MaxValue;
 		foreach (var cprops in GlobalReferences.Instance.characters)
 		{
@@ -112,24 +111,25 @@ public class CharacterLauncherMachine : MonoBehaviour
 			{
 				prize = cprops.GetPropertiesForSliceType((CharacterSlice.Type)control.CNYLaunchIndex);
 			}
-			else if (cprops != null && control.CNYLaunchIndex < 0 && cprops.rarity < lowest && LockedSlices(cprops).Count > 0)
+			else if (cprops != null && LockedSlices(cprops).Count > 0)
 			{
-				lowest = cprops.rarity;
-				locked.Clear();
-				foreach (var grouped in GlobalReferences.Instance.GetCharacterRarityCollection(lowest).list)
-				{
-					locked.AddRange(LockedSlices(grouped));
-				}
+				lowest = Mathf.Min(lowest, cprops.rarity);
 			}
 		}
 
-		control.CNYLaunchIndex = -1;
-		if (locked.Count > 0)
+		if (control.CNYLaunchIndex < 0 && lowest < int.MaxValue)
 		{
+			var locked = new List<CharacterSliceProperties>();
+			foreach (var grouped in GlobalReferences.Instance.GetCharacterRarityCollection(lowest).list)
+			{
+				locked.AddRange(LockedSlices(grouped));
+			}
+
 			prize = locked[inventory.RandomValueForNextCharacterUnlock.Value % locked.Count];
 			inventory.RandomValueForNextCharacterUnlock.Value = Random.Range(0, int.MaxValue);
 		}
 
+		control.CNYLaunchIndex = -1;
 		if (prize != null && prize.unlockedValue.Value == 0)
 		{
 			prize.unlockedValue.Value = 1;
