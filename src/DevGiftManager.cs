@@ -96,6 +96,7 @@ public class DevGiftManager : MonoBehaviour
 			Dictionary<string, int> idToGifts = new Dictionary<string, int>();
 			bool idMatch = false;
 			bool claimed = true;
+			string uniqueGiftToClaim = null;
 
 			foreach (KeyValuePair<string, object> kvp in x)
 			{
@@ -124,7 +125,7 @@ public class DevGiftManager : MonoBehaviour
 					else
 					{
 						exceptionText += "Claimed/No ";
-						PlayerPrefs.SetInt(uniqueGift, 1);
+						uniqueGiftToClaim = uniqueGift;
 						claimed = false;
 					}
 				}
@@ -140,6 +141,8 @@ public class DevGiftManager : MonoBehaviour
 
 			if (idMatch && !claimed)
 			{
+				PlayerPrefs.SetInt(uniqueGiftToClaim, 1);
+
 				foreach (KeyValuePair<string, int> kvp in idToGifts)
 				{
 					string shopId = kvp.Key;

@@ -120,7 +120,7 @@ public class Game : MonoBehaviour
 
 			if ((int)inventory.DistanceReached < interstitialData[1])
 			{
-				Debug.LogFormat("Ad Prefs Failed : Hasn't walked far enough. {0} to go.", interstitialData[1] - (int)inventory.TotalDistanceReached);
+				Debug.LogFormat("Ad Prefs Failed : Hasn't walked far enough. {0} to go.", interstitialData[1] - (int)inventory.DistanceReached);
 				return false;
 			}
 

@@ -232,9 +232,8 @@ public class GlobalReferences : ScriptableObject, ISerializationCallbackReceiver
 		Color32 col = (Color32)color;
 		Material mat = null;
 
-		// Blue is packed twice and alpha never, so colours differing only in alpha share one
-		// cached entry.
-		int key = col.r | (col.g << 8) | (col.b << 16) | (col.b << 24);
+		// One byte each of red, green, blue and alpha.
+		int key = col.r | (col.g << 8) | (col.b << 16) | (col.a << 24);
 
 		// Each distinct key creates one material that stays cached for the life of this asset;
 		// nothing here removes entries.
@@ -256,9 +255,8 @@ public class GlobalReferences : ScriptableObject, ISerializationCallbackReceiver
 		Color32 col = (Color32)color;
 		Texture tex = null;
 
-		// Same key packing as GetMaterialForColor, so alpha differences map to the same cached
-		// texture.
-		int key = col.r | (col.g << 8) | (col.b << 16) | (col.b << 24);
+		// Same key packing as GetMaterialForColor.
+		int key = col.r | (col.g << 8) | (col.b << 16) | (col.a << 24);
 
 		if(!textureColors.TryGetValue(key, out tex))
 		{

@@ -131,7 +131,12 @@ public class Ground : MonoBehaviour
 				return false;
 			}
 
-			// This steps through nextCrack and expects enough cracks ahead to cover testSize.
+			// This steps through nextCrack; with no crack ahead to cover testSize, placement is
+			// refused.
+			if (lastCrack.nextCrack == null) {
+				return false;
+			}
+
 			testSize -= lastCrack.nextCrack.maxPos - lastCrack.maxPos;
 
 			lastCrack = lastCrack.nextCrack;

@@ -22,7 +22,7 @@ public class HolidayMenu : MonoBehaviour
     get
     {
       if (inst == null)
-        inst = new HolidayMenu();
+        inst = Game.Instance.holidayMenu;
       return HolidayMenu.inst;
     }
     set { inst = value; }

@@ -34,6 +34,11 @@ public class LiveTuneScaleChildParticles : MonoBehaviour
         for (int k = 0; k < componentsInChildren.Length; k++)
         {
             ParticleSystem ps2 = componentsInChildren[k];
+            // The search includes this object's own systems, which only the flag above covers.
+            if (ps2.gameObject == gameObject)
+            {
+                continue;
+            }
             ParticleSystem.EmissionModule emission2 = ps2.emission;
             for (int i = 0; i < emission2.burstCount; i++)
             {

@@ -338,8 +338,8 @@ public class SecondaryCamera : MonoBehaviour
 
                     m_ChromAberrationMaterial.SetVector("_ScreenScale", screenScale);
                     m_ChromAberrationMaterial.SetFloat("_ChromaticAberration", aberrationAmount);
-                    // Samples outside the texture wrap around instead of clamping to the edge.
-                    chromAberrationBuffer.wrapMode = TextureWrapMode.Repeat;
+                    // Samples outside the texture clamp to the edge.
+                    chromAberrationBuffer.wrapMode = TextureWrapMode.Clamp;
                 
                     // The finished image goes back into currentBuffer, which is then copied to the
                     // screen.

@@ -125,9 +125,11 @@ public static class SteppyLiveTune
             OnRecievedcallbacks();
         }
 
-        // Clearing the name on every settings delivery means a running snapshot is no longer
-        // reported by GetCurrentRunningSnapshot, though LiveTune may still be recording it.
-        currentRunningSnapshot = string.Empty;
+        // The name of a snapshot that LiveTune is still recording is kept.
+        if (!Unity.LiveTune.LiveTune.IsSnapshotRunning())
+        {
+            currentRunningSnapshot = string.Empty;
+        }
     }
 
     static void SetFromSettings(LiveTuneSettings settings)

@@ -338,7 +338,7 @@ public class Yodo1AdManager : MonoBehaviour
                 adButtonObj.GetComponent<MeshButton>().interactable = true;
                 Yodo1CurrentAnalytics.UnityCustomEvent(Yodo1CurrentAnalytics.UnityAnalytics_VideoFreeGacha, new Dictionary<string, object>()
                 {
-                    { Yodo1CurrentAnalytics.UnityAnalytics_VideoRevive, "SHOW"},
+                    { "SHOW", "1"},
                 });
                 Yodo1CurrentAnalytics.CustomEvent(Yodo1CurrentAnalytics.Yodo1Analytics_AD, new Dictionary<string, object>()
                 {

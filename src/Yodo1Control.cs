@@ -683,8 +683,8 @@ public class Yodo1Control : MonoBehaviour {
             }
             else
             {
-                yodo1DeathCrack = null;
-                yodo1SameCrackDeadCount = 0;
+                yodo1DeathCrack = yodo1CurrentCrack;
+                yodo1SameCrackDeadCount = 1;
             }
 
 

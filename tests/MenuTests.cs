@@ -176,6 +176,7 @@ public class MenuTests
 	public void TheHolidaysThirdGiftLaunchesTheGodOfWealthsBody()
 	{
 		var game = Start();
+		Assert.Same(game.holidayMenu, HolidayMenu.Instance);
 		Inventory.Instance.Yodo1HolidayUnlocked.Bool = true;
 		Inventory.Instance.Yodo1HolidayGiftsOpened.Value = 3;
 		Press("Game.set_IsInHolidayMenu true");

@@ -29,4 +29,16 @@ public class RuleTests
 		Assert.Equal(globals.femaleNamePrefixes[2], globals.GetFirstName(5));
 		Assert.Equal(globals.nameSuffixes[1], globals.GetLastName(1));
 	}
+
+	[Fact]
+	public void ColoursThatDifferOnlyInAlphaGetAMaterialAndATextureOfTheirOwn()
+	{
+		var globals = GlobalReferences.Instance;
+		globals.defaultWorldMaterialVertexColoured = new Material((Shader)null);
+		var opaque = new Color(0.2f, 0.4f, 0.6f, 1);
+		var clear = new Color(0.2f, 0.4f, 0.6f, 0.5f);
+		Assert.Equal(1, globals.GetMaterialForColor(opaque).color.a);
+		Assert.Equal(0.5f, globals.GetMaterialForColor(clear).color.a);
+		Assert.NotSame(globals.GetTextureForColor(opaque), globals.GetTextureForColor(clear));
+	}
 }

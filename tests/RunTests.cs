@@ -250,5 +250,9 @@ public class RunTests
 		Assert.Equal(3 - (3.1f + 0.25f * 0.35f), ground.MovementNeededToAvoidAnyCracks(3.1f, 0.25f), 4);
 		Assert.Equal(3 - (3.4f + 0.25f * 0.35f), ground.MovementNeededToAvoidAnyCracks(3.4f, 0.25f, -1, 0.1f), 4);
 		Assert.Equal(0, ground.MovementNeededToAvoidAnyCracks(2.6f, 0.25f));
+
+		// A midground element fits where the cracks ahead cover it, and not past the last one.
+		Assert.True(ground.CanSpawnMidgroundElementAtPos(2.5f, 0.4f));
+		Assert.False(ground.CanSpawnMidgroundElementAtPos(3, 1.6f));
 	}
 }
