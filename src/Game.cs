@@ -445,7 +445,7 @@ public class Game : MonoBehaviour
 		}
 	}
 
-	public float worldPreviewAmonut
+	public float worldPreviewAmount
 	{
 		get
 		{
@@ -550,7 +550,7 @@ public class Game : MonoBehaviour
 			
 			if (!canceledGames)
 			{
-				int level = World.Instance.DistanceReachedBaseValue.Value;
+				int distance = World.Instance.DistanceReachedBaseValue.Value;
 
 				if (hasPassedTutorial)
 				{
@@ -570,7 +570,7 @@ public class Game : MonoBehaviour
 					// Distance is not submitted for worlds with growing checkpoints.
 					if (!World.Instance.everIncreasingCheckpointSize)
 					{
-						Leaderboards.SubmitScore(Leaderboards.DistanceReached, level);
+						Leaderboards.SubmitScore(Leaderboards.DistanceReached, distance);
 					}
 
 					Yodo1CurrentAnalytics.onceCustomEventAppsflyer(Yodo1CurrentAnalytics.Yodo1Appsflyer_TutorialComplete);
@@ -579,7 +579,7 @@ public class Game : MonoBehaviour
 				UnityEngine.Analytics.Analytics.CustomEvent("gameOver", new Dictionary<string, object>
 				{
 					{ "points", Score.effectiveScore },
-					{ "distance", level },
+					{ "distance", distance },
 					{ "world", World.Instance.name }
 				});
 			}
@@ -1186,9 +1186,7 @@ public class Game : MonoBehaviour
 
 	public float CheckSlowdownFromStretchedFeet()
 	{
-		var returnScale = 1.0f;
-		
-		return returnScale;
+		return 1.0f;
 	}
 	
 	private float slowdownFromLegStretch = 1;
@@ -1203,9 +1201,7 @@ public class Game : MonoBehaviour
 			{
 				if (BiPed.Instance != null)
 				{	
-					var amount = timeSincePlayerLastDied;
-
-					return amount < Utils.GetAnimationCurveLength(timeSlowdownCurve);
+					return timeSincePlayerLastDied < Utils.GetAnimationCurveLength(timeSlowdownCurve);
 				}
 			}
 
@@ -1316,16 +1312,15 @@ public class Game : MonoBehaviour
 		{
 			if (BiPed.Instance.deathType != BiPed.DeathType.MenuSwap)
 			{
-				var scoreCount = score.score;
 				var inventory = Inventory.Instance;
 
 				// In timed worlds lower is better. A best of 0 or less means no record yet, so the
 				// first score is stored without flagging a new best.
-				var noDatePresent = inventory.BestScore.Value <= 0;
+				var noBestScoreYet = inventory.BestScore.Value <= 0;
 
-				if (noDatePresent || score.score < inventory.BestScore.Value)
+				if (noBestScoreYet || score.score < inventory.BestScore.Value)
 				{
-					if (!noDatePresent)
+					if (!noBestScoreYet)
 						score.isNewBest = true;
 
 					inventory.BestScore.Value = score.score;
@@ -1655,9 +1650,9 @@ public class Game : MonoBehaviour
 		return distanceReachedAtStartScene + Mathf.FloorToInt(zPos);
 	}
 
-	public float GetWorldFromDistance(int zPos)
+	public float GetWorldFromDistance(int distance)
 	{
-		return zPos - distanceReachedAtStartScene;
+		return distance - distanceReachedAtStartScene;
 	}
 
 	public float GetWorldPositionForDistanceReached(int distanceReached)
@@ -1760,9 +1755,9 @@ public class Game : MonoBehaviour
 		
 		levelChunks.SetBaseChunkIndex(chunkIndex, liveResurect);
 
-		foreach (var chunk in carsRoot.EachChildTransform())
+		foreach (var car in carsRoot.EachChildTransform())
 		{
-			chunk.position += moveCharactersAndCamBy;
+			car.position += moveCharactersAndCamBy;
 		}
 		
 		mainPlayerGround.ResetCracks();
@@ -1982,9 +1977,9 @@ public class Game : MonoBehaviour
 		var boundsCenter = bounds.center;
 		var boundRadius = Vector3.Distance(boundsCenter, bounds.max);
 
-		var colliders = Physics.OverlapSphereNonAlloc(boundsCenter, boundRadius, nonAllocColliderResults, layerMask);
+		var colliderCount = Physics.OverlapSphereNonAlloc(boundsCenter, boundRadius, nonAllocColliderResults, layerMask);
 
-		for (int i = 0; i < colliders; ++i)
+		for (int i = 0; i < colliderCount; ++i)
 		{
 			if (bounds.Intersects(nonAllocColliderResults[i].bounds))
 			{
@@ -2025,10 +2020,9 @@ public class Game : MonoBehaviour
 			var screenPosOfR = MainCamera.Instance.WorldToScreenPoint(position + MainCamera.InstanceTransform.right * radius);
 			var screenPosOfL = MainCamera.Instance.WorldToScreenPoint(position - MainCamera.InstanceTransform.right * radius);
 
-			var mask = Mathf.Max(Mathf.Abs(screenPosOfR.x - screenPos.x), Mathf.Abs(screenPosOfL.x - screenPos.x));
+			var screenRadius = Mathf.Max(Mathf.Abs(screenPosOfR.x - screenPos.x), Mathf.Abs(screenPosOfL.x - screenPos.x));
             
-			var otherEnd = screenPos;
-			var rect = Rect.MinMaxRect(screenPos.x - mask, screenPos.y - mask, screenPos.x + mask, screenPos.y + mask);
+			var rect = Rect.MinMaxRect(screenPos.x - screenRadius, screenPos.y - screenRadius, screenPos.x + screenRadius, screenPos.y + screenRadius);
 			
 			intensity *= 1;
 
@@ -2055,8 +2049,8 @@ public class Game : MonoBehaviour
 	void UpdateCuttout()
 	{
 		// The mask is rendered at quarter resolution and rebuilt whenever the camera size changes.
-		int width = (int)((int)(MainCamera.Instance.pixelWidth * 0.25f));
-		int height = (int)((int)(MainCamera.Instance.pixelHeight * 0.25f));
+		int width = (int)(MainCamera.Instance.pixelWidth * 0.25f);
+		int height = (int)(MainCamera.Instance.pixelHeight * 0.25f);
 
 		shouldRenderWithCutout = false;
         
@@ -2107,14 +2101,14 @@ public class Game : MonoBehaviour
 			{
 				var aBounds = a.sharedMesh.bounds;
 
-				var offset = a.transform.TransformPoint(aBounds.center);
+				var center = a.transform.TransformPoint(aBounds.center);
 
 				var radius = Utils.MaxAbsElement(aBounds.size) * 0.5f;
                 
 				count++;
 
-				min = Vector3.Min(min, offset - new Vector3(radius, radius, radius));
-				max = Vector3.Max(max, offset + new Vector3(radius, radius, radius));
+				min = Vector3.Min(min, center - new Vector3(radius, radius, radius));
+				max = Vector3.Max(max, center + new Vector3(radius, radius, radius));
 			}
 
 			if (count > 0)
@@ -2184,9 +2178,7 @@ public class Game : MonoBehaviour
 			{
 				// Only touches that start off the UI are tracked. They count as held until they
 				// end or cancel, even if they later slide over UI.
-				var looksLikeinput = t.phase == TouchPhase.Began;
-				
-				if (looksLikeinput)
+				if (t.phase == TouchPhase.Began)
 				{
 					if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(t.fingerId))
 					{
@@ -2746,11 +2738,11 @@ public class Game : MonoBehaviour
 				var countDownTimerState = countdownAnimation["CountDownTimer"];
 				
 				var oldTime = countDownTimerState.time;
-				var unscaledTimeSinceReset_ = unscaledTimeSinceReset;
+				var newTime = unscaledTimeSinceReset;
 
 				// The countdown is hidden after 5 s, on death or pause, or once the clip length is
 				// passed, whichever comes first.
-				if (unscaledTimeSinceReset > 5.0f || HasPlayerDied || IsPaused || unscaledTimeSinceReset_ >= countDownTimerState.length)
+				if (unscaledTimeSinceReset > 5.0f || HasPlayerDied || IsPaused || newTime >= countDownTimerState.length)
 				{
 					countdownAnimation.gameObject.SetActive(false);
 				}
@@ -2767,9 +2759,9 @@ public class Game : MonoBehaviour
 
 					countdownAnimation.Sample();
 
-					if (oldTime != unscaledTimeSinceReset_)
+					if (oldTime != newTime)
 					{
-						Utils.TriggerAnimationEvents(oldTime, unscaledTimeSinceReset_, countdownAnimation.gameObject, countDownTimerState);
+						Utils.TriggerAnimationEvents(oldTime, newTime, countdownAnimation.gameObject, countDownTimerState);
 					}
 				}
 			}
@@ -2994,10 +2986,9 @@ public class Game : MonoBehaviour
 					
 					var posOffset = newPosition - c.position;
 
-					var posOffsetNormal = posOffset;
-					if (posOffsetNormal.magnitude > 0.001f)
+					if (posOffset.magnitude > 0.001f)
 					{
-						c.angularVelocity += Vector3.Cross(c.rotation * Vector3.up, posOffsetNormal.normalized) * 5.5f;
+						c.angularVelocity += Vector3.Cross(c.rotation * Vector3.up, posOffset.normalized) * 5.5f;
 					}
 					
 					c.spin += Mathf.Min(0.05f, Mathf.Max(posOffset.magnitude, delta));
@@ -3124,13 +3115,13 @@ public class Game : MonoBehaviour
 		var valueCount = Mathf.Min(totalValue, count);
 		
 		var valuePerCoin = totalValue / valueCount;
-		var bonusPer = totalValue - (valuePerCoin * valueCount);
+		var remainderValue = totalValue - (valuePerCoin * valueCount);
 		
 		AddCollectedCoins (valuePerCoin, position, rotation, destination, valueCount, timeDelayBetweenEachCoin, upOnly, forwardsOnly);
 
-		if (bonusPer > 0)
+		if (remainderValue > 0)
 		{
-			AddCollectedCoins (bonusPer, position, rotation, destination, 1, timeDelayBetweenEachCoin, upOnly, forwardsOnly);
+			AddCollectedCoins (remainderValue, position, rotation, destination, 1, timeDelayBetweenEachCoin, upOnly, forwardsOnly);
 		}
 	}
 
@@ -3166,11 +3157,11 @@ public class Game : MonoBehaviour
 				
 				// Scale for presents going to the player swells from 0.1 to 0.5 and back. Deposit
 				// presents grow to 0.5 and hold there.
-				var t = p.gotoPlayer ? Mathf.Sin(time * 3.14f) * 0.4f + 0.1f : Mathf.Min((float)time, 0.5f);
+				var scale = p.gotoPlayer ? Mathf.Sin(time * 3.14f) * 0.4f + 0.1f : Mathf.Min(time, 0.5f);
 
 				var pos = p.PosAtTime(time);
 				
-				var mat = Matrix4x4.TRS(pos, Quaternion.identity, new Vector3(t, t, t));
+				var mat = Matrix4x4.TRS(pos, Quaternion.identity, new Vector3(scale, scale, scale));
 
 				SceneRender.DrawMesh(GlobalReferences.Instance.PresentMesh, mat, GlobalReferences.Instance.flybackCharacterMaterial, (int)Layers.Default, null, 0);
 			}
@@ -3205,7 +3196,7 @@ public class Game : MonoBehaviour
 	
 	public Vector3 AddHolidayPresents(int count, Vector3 pos, bool gotoPlayer, float timeToFly, float timeForSpawn)
 	{
-		bool firstPosChosen = true;
+		bool firstPosPending = true;
 		Vector3 firstPos = Vector3.zero;
 		
 		var delayBetweenEachSpawn = timeForSpawn / count;
@@ -3253,11 +3244,11 @@ public class Game : MonoBehaviour
 
 			this.presentCollection.Insert(0, result);
 
-			if (firstPosChosen)
+			if (firstPosPending)
 			{
 				// Returns where the first present is at t 0.5 (1 - presentExtraTime).
 				firstPos = result.PosAtTime(1.0f - presentExtraTime);
-				firstPosChosen = false;
+				firstPosPending = false;
 			}
 		}
 
