@@ -531,11 +531,11 @@ public class MainButtons : MonoBehaviour
 				// True when the element has rested at full visibility for two updates. That is
 				// used to re-capture its resting position, so a layout change while shown is not
 				// overwritten by the disappear offset.
-				bool justScalingUp = (previousVisibility == 1f && state.visibility == 1f);
+				bool stayedFullyVisible = (previousVisibility == 1f && state.visibility == 1f);
 				
 				if (state.visibility > 0)
 				{
-					if (!state.hasSetInitialPosition || justScalingUp)
+					if (!state.hasSetInitialPosition || stayedFullyVisible)
 					{
 						state.hasSetInitialPosition = true;
 						state.initialPosition = state.transform.localPosition;
@@ -545,7 +545,7 @@ public class MainButtons : MonoBehaviour
 				Vector3 scaleForInAmount = GetScaleForInAmount(state.visibility);
 				state.transform.localScale = Vector3.Scale(state.defaultScale, scaleForInAmount);
 				
-				if (state.hasSetInitialPosition && state.positionalOffsetWhenDissaperaing != Vector3.zero && !justScalingUp)
+				if (state.hasSetInitialPosition && state.positionalOffsetWhenDissaperaing != Vector3.zero && !stayedFullyVisible)
 				{
 					// The disappear offset is applied via positionOffsetCurve at 1 - visibility.
 					// At full visibility the curve is sampled at 0.
@@ -1080,7 +1080,7 @@ public class MainButtons : MonoBehaviour
 		earnedCoinAdCoinsAtTime = -1f;
 
 
-		bool wantsRevive = coinsAtMainMenuReset >= coinsNeededForNextPrize;
+		bool hasCoinsForPrize = coinsAtMainMenuReset >= coinsNeededForNextPrize;
 		bool wantsBuyBadge = CharacterBadgeProperty.Instance.CanAffordBadge;
 		// A free gift is pushed on the player only for the first two sightings after it becomes
 		// available.
@@ -1088,7 +1088,6 @@ public class MainButtons : MonoBehaviour
 		// The previous run's button visibility is the starting point. Most of these values are
 		// overwritten below.
 		bool shouldShowFreeGiftButton = freeGiftButton.gameObject.activeSelf;
-		bool shouldShowHolidayGiftButton = holidayGiftButton.gameObject.activeSelf;
 		bool shouldShowAdButton = watchAdButton.gameObject.activeSelf;
 		bool shouldShowWinAPrizeButton = winAPrizeButton.gameObject.activeSelf;
 		bool shouldShowBuyBadgeButton = buyBadgeButton.gameObject.activeSelf;
@@ -1254,7 +1253,6 @@ public class MainButtons : MonoBehaviour
 			hideButtonsAndWatchInterstitialAd = true;
 		}
 
-		int distanceReachedInCity = World.worlds[0].DistanceReachedBaseValue.Value;
 		int totalGames = inventory.Games.Value;
 
 		if (!shouldShowAnyUpsellsBeforeGameOver)
@@ -1310,12 +1308,11 @@ public class MainButtons : MonoBehaviour
 				}
 				else
 				{
-					float showOooProbability = (freeAdIsAvailable ? 0.33f : 0.5f);
 					shouldShowAdButton = freeAdIsAvailable && UnityEngine.Random.value < 0.33f;
 					shouldShowFreeGiftButton = !shouldShowAdButton && UnityEngine.Random.value < 0.5f;
-					shouldShowWinAPrizeButton = UnityEngine.Random.value < (wantsRevive ? 0.5f : 0.33f);
+					shouldShowWinAPrizeButton = UnityEngine.Random.value < (hasCoinsForPrize ? 0.5f : 0.33f);
 
-                    shouldShowWinAPrizeButton |= wantsRevive && inventory.WinAPrizeSeenCountSinceAvaiable.Value < 4;
+                    shouldShowWinAPrizeButton |= hasCoinsForPrize && inventory.WinAPrizeSeenCountSinceAvaiable.Value < 4;
 
 					shouldShowBuyBadgeButton = !shouldShowWinAPrizeButton && inventory.CharacterUnlockCount > 2 && UnityEngine.Random.Range(0, 5) < CharacterBadgeProperty.Instance.HighestPricePoint;
 
@@ -1324,7 +1321,7 @@ public class MainButtons : MonoBehaviour
 					// the prize machine or a badge, otherwise the free gift.
 					if (!shouldShowAdButton && !shouldShowFreeGiftButton && !shouldShowWinAPrizeButton && !shouldShowBuyBadgeButton)
 					{
-						if (wantsRevive)
+						if (hasCoinsForPrize)
 						{
 							shouldShowWinAPrizeButton = (UnityEngine.Random.value > (wantsBuyBadge ? 0.5f : 0f));
 							shouldShowBuyBadgeButton = !shouldShowWinAPrizeButton;
@@ -1339,13 +1336,13 @@ public class MainButtons : MonoBehaviour
 				// World reminder: shown when several worlds are unlocked, enough checkpoints were
 				// passed (400 / checkpointLength) and more than 500 distance was reached. The
 				// checkpoint counter is then reset.
-				if (World.NumberOfUnlockedWorlds() > 1 && (int)Inventory.Instance.CheckpointsInCurrentWorld >= 400 / World.Instance.checkpointLength && (int)World.Instance.DistanceReached > 500)
+				if (World.NumberOfUnlockedWorlds() > 1 && Inventory.Instance.CheckpointsInCurrentWorld >= 400 / World.Instance.checkpointLength && World.Instance.DistanceReached > 500)
 				{
 					Inventory.Instance.CheckpointsInCurrentWorld.Value = 0;
 					shouldShowWorldReminderButton = true;
 
 				}
-				else if ((int)Inventory.Instance.Games % 25 == 0 && (int)Inventory.Instance.CharacterUnlockCount > 3)
+				else if (Inventory.Instance.Games % 25 == 0 && Inventory.Instance.CharacterUnlockCount > 3)
 				{
 					shouldShowCostumeReminderButton = true;
 				}
@@ -1372,7 +1369,7 @@ public class MainButtons : MonoBehaviour
 				shouldShowAdButton = false;
 			}
 
-			if (wantsRevive && shouldShowWinAPrizeButton)
+			if (hasCoinsForPrize && shouldShowWinAPrizeButton)
 			{
 				inventory.WinAPrizeSeenCountSinceAvaiable.Value++;
 			}
@@ -1400,7 +1397,7 @@ public class MainButtons : MonoBehaviour
 					shouldShowWinAPrizeButton = true;
 				}
 			}
-			else if (!wantsRevive)
+			else if (!hasCoinsForPrize)
 			{
 				shouldShowWinAPrizeButton = false;
 			}
@@ -1435,10 +1432,8 @@ public class MainButtons : MonoBehaviour
      	Yodo1CurrentAnalytics.CustomEvent(Yodo1CurrentAnalytics.Yodo1Analytics_AD, new Dictionary<string, object>(){{Yodo1CurrentAnalytics.VideoCoin, Yodo1CurrentAnalytics.SHOW}});
        }
 
-		bool shouldShowHolidayGiftButtonAndIsActionable = holidayMenu.IsActionable();
-
 		freeGiftButton.gameObject.SetActive(shouldShowFreeGiftButton);
-		holidayGiftButton.gameObject.SetActive(shouldShowHolidayGiftButtonAndIsActionable);
+		holidayGiftButton.gameObject.SetActive(holidayMenu.IsActionable());
 		watchAdButton.gameObject.SetActive(shouldShowAdButton);
 		winAPrizeButton.gameObject.SetActive(shouldShowWinAPrizeButton);
 		buyBadgeButton.gameObject.SetActive(shouldShowBuyBadgeButton);
@@ -1646,7 +1641,7 @@ public class MainButtons : MonoBehaviour
 		
 		bool showMainMenuCanvas = inAmount > 0f && !Utils.IsAbout(Game.Instance.settingsMenuAmount, 1f, 0.001f) && Game.Instance.anySelectionMenuInAmount < 0.7f;
 	
-		bool delaySpecialButtons = inAmount > 0f && Game.Instance.HasPlayerDied && Game.Instance.IsInGameplay;
+		bool showSpecialButtons = inAmount > 0f && Game.Instance.HasPlayerDied && Game.Instance.IsInGameplay;
 		
 		bool showBottomButtons = true;
 		
@@ -1656,7 +1651,7 @@ public class MainButtons : MonoBehaviour
         // display or coin tally is on screen, both button groups stay hidden.
         if (hideButtonsAndWatchAd || isWatchingAd || earnedCoinAdCoinsAtTime >= 0f && Game.unscaledTime - earnedCoinAdCoinsAtTime < 2.25f || missionIsShowing)
         {
-            delaySpecialButtons = false;
+            showSpecialButtons = false;
             showBottomButtons = false;
         }
 
@@ -1678,19 +1673,19 @@ public class MainButtons : MonoBehaviour
 
         if (shouldShowUploadCanvas)
 		{
-			delaySpecialButtons = false;
+			showSpecialButtons = false;
 		}
 
 		if (shouldShowSetReminderMenu || Utils.IsVisible(SetReminderMenuState))
 		{
-			delaySpecialButtons = false;
+			showSpecialButtons = false;
 			showBottomButtons = false;
 		}
 
 
 		if (Utils.IsVisible(ReviveMenuState) || Utils.IsVisible(DoubleCoinsMenuState) || Utils.IsVisible(BadgeUnlockMenuState))
 		{
-			delaySpecialButtons = false;
+			showSpecialButtons = false;
 			showBottomButtons = false;
 			specialButtonsInAmount = 0;
 			bottomButtonsInAmount = 0;
@@ -1710,10 +1705,10 @@ public class MainButtons : MonoBehaviour
 
 		if (uploadCanvasInAmount > 0f)
 		{
-			delaySpecialButtons = false;
+			showSpecialButtons = false;
 		}
 
-		float show3DLayerFromIn = deltaAmount;
+		float buttonsDeltaAmount = deltaAmount;
 		
 		if (mainMenuCanvas.gameObject.activeSelf != showMainMenuCanvas)
 		{
@@ -1721,12 +1716,12 @@ public class MainButtons : MonoBehaviour
             if ((!Yodo1AdManager.instance.isShowFreeGiftAdButton && !mainMenuCanvas.gameObject.activeSelf && showMainMenuCanvas) || mainMenuCanvas.gameObject.activeSelf)
             {
 			    mainMenuCanvas.gameObject.SetActive(showMainMenuCanvas);
-			    show3DLayerFromIn = 100f;
+			    buttonsDeltaAmount = 100f;
             }
 		}
 		
-		specialButtonsInAmount = Utils.MoveUnilateralTowards(specialButtonsInAmount, delaySpecialButtons, show3DLayerFromIn * 2f, show3DLayerFromIn * 4f);
-		bottomButtonsInAmount = Utils.MoveUnilateralTowards(bottomButtonsInAmount, showBottomButtons, show3DLayerFromIn * 2f, show3DLayerFromIn * 4f);
+		specialButtonsInAmount = Utils.MoveUnilateralTowards(specialButtonsInAmount, showSpecialButtons, buttonsDeltaAmount * 2f, buttonsDeltaAmount * 4f);
+		bottomButtonsInAmount = Utils.MoveUnilateralTowards(bottomButtonsInAmount, showBottomButtons, buttonsDeltaAmount * 2f, buttonsDeltaAmount * 4f);
 
 		if (uploadButton != null)
 		{
@@ -1840,8 +1835,7 @@ public class MainButtons : MonoBehaviour
 		{
 			if (leaderboardButton != null)
 			{
-				bool show = !Game.IsDemo;
-				leaderboardButton.gameObject.SetActive(show);
+				leaderboardButton.gameObject.SetActive(!Game.IsDemo);
 			}
 		
 			if (uploadButtonReplacement == UploadButtonReplacementType.Disabled)
