@@ -229,7 +229,7 @@ public class GlobalReferences : ScriptableObject, ISerializationCallbackReceiver
 	
 	public Material GetMaterialForColor(Color color)
 	{
-		Color32 col = (Color32)color;
+		Color32 col = color;
 		Material mat = null;
 
 		// One byte each of red, green, blue and alpha.
@@ -252,7 +252,7 @@ public class GlobalReferences : ScriptableObject, ISerializationCallbackReceiver
 
 	public Texture GetTextureForColor(Color color)
 	{
-		Color32 col = (Color32)color;
+		Color32 col = color;
 		Texture tex = null;
 
 		// Same key packing as GetMaterialForColor.

@@ -382,7 +382,7 @@ public class Inventory : IStoreListener
 	{
         currentGenerationId++;
 
-		Version.Value = 2;
+		Version.Value = Game.CurrentBuildVersion;
 
 		if(!StartedPlayingAtTime.HasBeenSet)
 		{

@@ -445,7 +445,7 @@ public class Yodo1AdManager : MonoBehaviour
         // adButtonMenuObj.
         MeshButton adButtonMenuButton = adButtonMenuObj.GetComponent<MeshButton>();
         int currentCoins = Inventory.Instance.Coins.Value;
-        if (adButtonMenuButton!=null && currentCoins >= 100)
+        if (adButtonMenuButton!=null && currentCoins >= MainButtons.coinsNeededForNextPrize)
         {
             adButtonMenuButton.flashInvertColours = true;
             adButtonMenuButton.icon = GlobalReferences.Instance.Yodo1UIButtonIconCoinForCharacter;
@@ -458,7 +458,7 @@ public class Yodo1AdManager : MonoBehaviour
                 { "SHOW", 1}
             });
         }
-        else if (adButtonMenuButton != null && currentCoins < 100 && SteppyAds.IsIncentivisedAvailable() && isShowGachaAdButton())
+        else if (adButtonMenuButton != null && currentCoins < MainButtons.coinsNeededForNextPrize && SteppyAds.IsIncentivisedAvailable() && isShowGachaAdButton())
         {
             adButtonMenuButton.flashInvertColours = true;
             adButtonMenuButton.icon = GlobalReferences.Instance.Yodo1UIButtonIconAdForGacha;
@@ -497,10 +497,9 @@ public class Yodo1AdManager : MonoBehaviour
             return false;
         }
         int currentCoins = Inventory.Instance.Coins.Value;
-        if (currentCoins < 100 && SteppyAds.IsIncentivisedAvailable() && isShowGachaAdButton())
+        if (currentCoins < MainButtons.coinsNeededForNextPrize && SteppyAds.IsIncentivisedAvailable() && isShowGachaAdButton())
         {
-            MeshButton adButtonMenuButton = MainButtons.Instance.winAPrizeButton.GetComponent<MeshButton>();
-            adButtonMenuButton.icon = GlobalReferences.Instance.Yodo1UIButtonIconAdForGacha;
+            MainButtons.Instance.winAPrizeButton.GetComponent<MeshButton>().icon = GlobalReferences.Instance.Yodo1UIButtonIconAdForGacha;
             return true;
         }
         return false;
@@ -513,7 +512,7 @@ public class Yodo1AdManager : MonoBehaviour
     public void WinAPrizeButtonPressed() {
         MeshButton adButtonMenuButton = adButtonMenuObj.GetComponent<MeshButton>();
         int currentCoins = Inventory.Instance.Coins.Value;
-        if (adButtonMenuButton != null && currentCoins < 100 && SteppyAds.IsIncentivisedAvailable() && isShowGachaAdButton())
+        if (adButtonMenuButton != null && currentCoins < MainButtons.coinsNeededForNextPrize && SteppyAds.IsIncentivisedAvailable() && isShowGachaAdButton())
         {
             Yodo1CurrentAnalytics.UnityCustomEvent(Yodo1CurrentAnalytics.UnityAnalytics_MenuVideoForGacha, new Dictionary<string, object>()
             {
@@ -638,7 +637,7 @@ public class Yodo1AdManager : MonoBehaviour
             Quaternion.identity,
             Coin.Destination.CoinCounter_MainMenu,
             coinsEarnedText.numberToInsert,
-            1.5f / (float)coinsEarnedText.numberToInsert,
+            1.5f / coinsEarnedText.numberToInsert,
             false,
             false);
     }

@@ -66,10 +66,10 @@ public class Yodo1Control : MonoBehaviour {
 
 
     /// <summary>
-    /// This is the server-supplied comma-separated list of test device ids, lowercased. Start
-    /// declares a local with the same name, so this field is read only inside isShowAdButton.
+    /// This is the server-supplied comma-separated list of test device ids, lowercased. It is
+    /// read only inside isShowAdButton.
     /// </summary>
-    private string deviceId = string.Empty;
+    private string testDeviceIds = string.Empty;
 
     /// <summary>
     /// Three best-score bands given as {min, max, walk}, {min, max, walk}, {min, walk}. With the
@@ -98,10 +98,10 @@ public class Yodo1Control : MonoBehaviour {
         HolidayObj.transform.localScale = Vector3.one;
 
 
-        GameObject holidayDate = Game.Instance.rootTransform.Find("GameScene/WorldStuff/HolidayCalendar").gameObject;
-        if (holidayDate != null)
+        GameObject holidayCalendar = Game.Instance.rootTransform.Find("GameScene/WorldStuff/HolidayCalendar").gameObject;
+        if (holidayCalendar != null)
         {
-            holidayDate.SetActive(false);
+            holidayCalendar.SetActive(false);
         }
 
     }
@@ -119,7 +119,7 @@ public class Yodo1Control : MonoBehaviour {
             Yodo1U3dSDK.SetLogEnabled(true);
         }
 
-        // This runs before the device check below because it fills the deviceId field that
+        // This runs before the device check below because it fills the testDeviceIds field that
         // isShowAdButton compares against.
         getStringParams();
         //是否显示试听按钮
@@ -130,7 +130,7 @@ public class Yodo1Control : MonoBehaviour {
         if (isShowAdButton(deviceId))
         {
             //显示视频按钮
-            GameObject gameObj = (GameObject)Instantiate(Resources.Load<GameObject>("Yodo1/ShowVideo"));
+            GameObject gameObj = Instantiate(Resources.Load<GameObject>("Yodo1/ShowVideo"));
             gameObj.transform.parent = Game.Instance.rootTransform.Find("WorldSelectMenu/WorldSelectCanvas/CanvasSafeArea/TopOffset");
             gameObj.transform.localPosition = new Vector3(5.5f, 8.5f, 0);
             gameObj.transform.localRotation = Quaternion.identity;
@@ -141,7 +141,7 @@ public class Yodo1Control : MonoBehaviour {
             });
 
             //显示插屏按钮
-            GameObject gameObj2 = (GameObject)Instantiate(Resources.Load<GameObject>("Yodo1/ShowInterstitial"));
+            GameObject gameObj2 = Instantiate(Resources.Load<GameObject>("Yodo1/ShowInterstitial"));
             gameObj2.transform.parent = gameObj.transform.parent;
             gameObj2.transform.localPosition = new Vector3(5.5f, 5.5f, 0);
             gameObj2.transform.localRotation = Quaternion.identity;
@@ -155,28 +155,28 @@ public class Yodo1Control : MonoBehaviour {
 
     }
     /// <summary>
-    /// This is true when _deviceId exactly matches the whole list or one of its comma-separated
+    /// This is true when deviceId exactly matches the whole list or one of its comma-separated
     /// entries. Empty entries are ignored, and either side being empty gives false.
     /// </summary>
-    private bool isShowAdButton(string _deviceId)
+    private bool isShowAdButton(string deviceId)
     {
-        if (Utils.IsNullOrEmpty(deviceId) || Utils.IsNullOrEmpty(_deviceId))
+        if (Utils.IsNullOrEmpty(testDeviceIds) || Utils.IsNullOrEmpty(deviceId))
         {
             return false;
         }
 
-        if (deviceId.Contains(","))
+        if (testDeviceIds.Contains(","))
         {
-            string[] deviceIds = deviceId.Split(',');
+            string[] deviceIds = testDeviceIds.Split(',');
             for (int i = 0; i < deviceIds.Length; i++)
             {
-                if (Utils.IsNotNullOrEmpty(deviceIds[i]) && deviceIds[i].Equals(_deviceId))
+                if (Utils.IsNotNullOrEmpty(deviceIds[i]) && deviceIds[i].Equals(deviceId))
                 {
                     return true;
                 }
             }
         }
-        else if (deviceId.Equals(_deviceId))
+        else if (testDeviceIds.Equals(deviceId))
         {
             return true;
         }
@@ -363,9 +363,7 @@ public class Yodo1Control : MonoBehaviour {
                         {
                             // The value is lowercased before it is stored, and
                             // isChineseNewYearActive compares it to lowercase "on".
-                            string value = dataChinaData[key].ToString().ToLower();
-
-                            chineseNewYearData[i] = value;
+                            chineseNewYearData[i] = dataChinaData[key].ToString().ToLower();
 
 
                         }
@@ -391,7 +389,7 @@ public class Yodo1Control : MonoBehaviour {
         string _deviceId = Yodo1U3dUtils.StringParams("deviceId", string.Empty);
         if (Utils.IsNotNullOrEmpty(_deviceId))
         {
-            deviceId = _deviceId.ToLower();
+            testDeviceIds = _deviceId.ToLower();
         }
     }
 
@@ -407,10 +405,10 @@ public class Yodo1Control : MonoBehaviour {
     /// </summary>
     public bool isChineseNewYearActive()
     {
-        bool tag = false;
+        bool isActive = false;
         if (chineseNewYearData[0].Equals("on"))
         {
-            tag = true;
+            isActive = true;
         }
         else
         {
@@ -419,13 +417,13 @@ public class Yodo1Control : MonoBehaviour {
         DateTime startDate = System.Convert.ToDateTime(chineseNewYearData[1]);
         if (DateTime.Compare(System.DateTime.Now, startDate) >= 0)
         {
-            tag = true;
+            isActive = true;
         }
         else
         {
             return false;
         }
-        return tag;
+        return isActive;
     }
 
     /// <summary>
@@ -435,8 +433,7 @@ public class Yodo1Control : MonoBehaviour {
     public bool isAfterChineseNewYear()
     {
         DateTime endDate = System.Convert.ToDateTime(chineseNewYearData[2]);
-        int num = System.DateTime.Compare(System.DateTime.Now, endDate);
-        if (num > 0)
+        if (System.DateTime.Compare(System.DateTime.Now, endDate) > 0)
         {
             return true;
         }
@@ -545,45 +542,45 @@ public class Yodo1Control : MonoBehaviour {
 
         // Only Finish maps to "incentivized_result_complete", which is the result the reward
         // should depend on. Unmatched events fall back to "failed".
-        string rerwardVedioEvent = "failed";
+        string rewardVideoEvent = "failed";
         if (adEvent == Yodo1U3dConstants.AdEvent.AdEventClick)
         {
-            rerwardVedioEvent = "Click";
+            rewardVideoEvent = "Click";
             Debug.Log("Video点击广告");
         }
         else if (adEvent == Yodo1U3dConstants.AdEvent.AdEventClose)
         {
-            rerwardVedioEvent = "hide";
+            rewardVideoEvent = "hide";
             Debug.Log("Video关闭广告");
         }
         else if (adEvent == Yodo1U3dConstants.AdEvent.AdEventLoaded)
         {
-            rerwardVedioEvent = "available";
+            rewardVideoEvent = "available";
             Debug.Log("Video下载好了广告");
         }
         else if (adEvent == Yodo1U3dConstants.AdEvent.AdEventLoadFail)
         {
-            rerwardVedioEvent = "fetch_failed";
+            rewardVideoEvent = "fetch_failed";
             Debug.Log("Video广告加载失败：");
         }
         else if (adEvent == Yodo1U3dConstants.AdEvent.AdEventShowFail)
         {
-            rerwardVedioEvent = "failed";
+            rewardVideoEvent = "failed";
             Debug.Log("Video广告展示失败：");
         }
         else if (adEvent == Yodo1U3dConstants.AdEvent.AdEventFinish)
         {
-            rerwardVedioEvent = "incentivized_result_complete";
+            rewardVideoEvent = "incentivized_result_complete";
             Debug.Log("Video广告展示成功");
         }
         else if (adEvent == Yodo1U3dConstants.AdEvent.AdEventShowSuccess)
         {
-            rerwardVedioEvent = string.Empty;
+            rewardVideoEvent = string.Empty;
 
             Debug.Log("Interstital广告展示成功");
         }
 
-        yodo1RewardVideoDelegate(rerwardVedioEvent);
+        yodo1RewardVideoDelegate(rewardVideoEvent);
 
 
     }
