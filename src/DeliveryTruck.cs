@@ -150,7 +150,7 @@ public class DeliveryTruck : MonoBehaviour
 			Inventory inventory = Inventory.Instance;
 
 			int giftIndex = inventory.GiftsOpened;
-			int coinIndex = inventory.CoinsToAwardNextGift;
+			int coinsToAward = inventory.CoinsToAwardNextGift;
 
 			int[] giftCoins = new int[]
 				{
@@ -165,7 +165,7 @@ public class DeliveryTruck : MonoBehaviour
 			if(Yodo1AdManager.instance.isShowFreeGiftDoubleAdButton())
 			{
 				Yodo1AdManager.instance.isShowFreeGiftAdButton = true;
-				Yodo1AdManager.instance.currentFreeGiftCoin = coinIndex;
+				Yodo1AdManager.instance.currentFreeGiftCoin = coinsToAward;
 			}
 			else
 			{
@@ -175,8 +175,8 @@ public class DeliveryTruck : MonoBehaviour
 					coinSpawnPos.position,
 					Quaternion.identity,
 					Coin.Destination.CoinCounter_MainMenu,
-					coinIndex,
-					1.5f / coinIndex,
+					coinsToAward,
+					1.5f / coinsToAward,
 					false,
 					false);
 			}

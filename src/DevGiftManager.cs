@@ -63,15 +63,15 @@ public class DevGiftManager : MonoBehaviour
 			Byte[] bytesForData = Convert.FromBase64String(passedData);
 			Byte[] decryptedBytes = new byte[bytesForData.Length];
 			string decryptedString = string.Empty;
-			byte[] iv = StringToByteArray("00000000000000000000000000000000");
 			byte[] key = StringToByteArray("00000000000000000000000000000000");
+			byte[] iv = StringToByteArray("00000000000000000000000000000000");
 
 			using (RijndaelManaged aes = new RijndaelManaged())
 			{
 				aes.Mode = CipherMode.CBC;
 				aes.Padding = PaddingMode.PKCS7;
 
-				using (var decryptor = aes.CreateDecryptor(iv, key))
+				using (var decryptor = aes.CreateDecryptor(key, iv))
 				{
 					using (MemoryStream memoryStream = new MemoryStream(bytesForData))
 					{
@@ -84,9 +84,9 @@ public class DevGiftManager : MonoBehaviour
 				}
 			}
 
-			Dictionary<string, object> x = (Json.Deserialize(decryptedString) as Dictionary<string, object>);
+			Dictionary<string, object> giftData = (Json.Deserialize(decryptedString) as Dictionary<string, object>);
 
-			if (x == null)
+			if (giftData == null)
 			{
 				return;
 			}
@@ -98,12 +98,12 @@ public class DevGiftManager : MonoBehaviour
 			bool claimed = true;
 			string uniqueGiftToClaim = null;
 
-			foreach (KeyValuePair<string, object> kvp in x)
+			foreach (KeyValuePair<string, object> kvp in giftData)
 			{
-				string key_0 = kvp.Key;
+				string entryKey = kvp.Key;
 				object value = kvp.Value;
 
-				if (key_0 == "userid")
+				if (entryKey == "userid")
 				{
 					if (value.ToString() != ID)
 					{
@@ -115,7 +115,7 @@ public class DevGiftManager : MonoBehaviour
 						idMatch = true;
 					}
 				}
-				else if (key_0 == "uniqueGift")
+				else if (entryKey == "uniqueGift")
 				{
 					string uniqueGift = value.ToString();
 					if (PlayerPrefs.HasKey(uniqueGift))
@@ -133,9 +133,9 @@ public class DevGiftManager : MonoBehaviour
 				{
 					int quantity = Int32.Parse(value.ToString());
 
-					exceptionText += "Giving " + quantity + "x " + key_0 + ";";
+					exceptionText += "Giving " + quantity + "x " + entryKey + ";";
 
-					idToGifts.Add(key_0, quantity);
+					idToGifts.Add(entryKey, quantity);
 				}
 			}
 

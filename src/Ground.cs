@@ -41,13 +41,13 @@ public class Ground : MonoBehaviour
 	public void AddCrackToListInOrder(Crack crack) {
 		crack.RemoveFromList();
 
-		float newMin = crack.maxPos;
+		float newMaxPos = crack.maxPos;
 
 		bool added = false;
 		// Scans from the far end because new cracks usually go at or near the end; equal maxPos
 		// values go before the existing crack.
 		for (Crack toTest = crackListSentinel.prev; toTest != crackListSentinel; toTest = toTest.prev) {
-			if (newMin > toTest.maxPos) {
+			if (newMaxPos > toTest.maxPos) {
 				crack.InsertAfterCrack(toTest);
 				added = true;
 				break;

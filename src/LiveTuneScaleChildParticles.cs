@@ -30,23 +30,23 @@ public class LiveTuneScaleChildParticles : MonoBehaviour
             }
         }
         // Passing true also collects systems on inactive children.
-        ParticleSystem[] componentsInChildren = GetComponentsInChildren<ParticleSystem>(true);
-        for (int k = 0; k < componentsInChildren.Length; k++)
+        ParticleSystem[] childSystems = GetComponentsInChildren<ParticleSystem>(true);
+        for (int k = 0; k < childSystems.Length; k++)
         {
-            ParticleSystem ps2 = componentsInChildren[k];
+            ParticleSystem ps = childSystems[k];
             // The search includes this object's own systems, which only the flag above covers.
-            if (ps2.gameObject == gameObject)
+            if (ps.gameObject == gameObject)
             {
                 continue;
             }
-            ParticleSystem.EmissionModule emission2 = ps2.emission;
-            for (int i = 0; i < emission2.burstCount; i++)
+            ParticleSystem.EmissionModule emission = ps.emission;
+            for (int i = 0; i < emission.burstCount; i++)
             {
-                ParticleSystem.Burst burst2 = emission2.GetBurst(i);
-                burst2.count = new ParticleSystem.MinMaxCurve(burst2.maxCount * SteppyLiveTune.particleThrottle);
-                emission2.SetBurst(i, burst2);
+                ParticleSystem.Burst burst = emission.GetBurst(i);
+                burst.count = new ParticleSystem.MinMaxCurve(burst.maxCount * SteppyLiveTune.particleThrottle);
+                emission.SetBurst(i, burst);
             }
-            emission2.rate = new ParticleSystem.MinMaxCurve(componentsInChildren[k].emission.rate.constantMax * SteppyLiveTune.particleThrottle);
+            emission.rate = new ParticleSystem.MinMaxCurve(childSystems[k].emission.rate.constantMax * SteppyLiveTune.particleThrottle);
         }
     }
 

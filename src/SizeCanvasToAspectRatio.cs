@@ -42,17 +42,17 @@ public class SizeCanvasToAspectRatio : MonoBehaviour
 				var newObj = new GameObject ("CanvasSafeArea", typeof(RectTransform));
 				newObj.transform.SetParent (transform, false);
 
-				var rt = newObj.GetComponent<RectTransform> ();
+				var safeAreaRect = newObj.GetComponent<RectTransform> ();
 
-				rt.anchorMin = Vector2.zero;
-				rt.anchorMax = Vector2.one;
+				safeAreaRect.anchorMin = Vector2.zero;
+				safeAreaRect.anchorMax = Vector2.one;
 
-				rt.offsetMin = Vector2.zero;
-				rt.offsetMax = Vector2.zero;
+				safeAreaRect.offsetMin = Vector2.zero;
+				safeAreaRect.offsetMax = Vector2.zero;
 
-				rt.pivot = Vector2.one * 0.5f;
+				safeAreaRect.pivot = Vector2.one * 0.5f;
 
-				newObj.GetOrCreateComponent<SetCanvasBounds> ().panel = rt;
+				newObj.GetOrCreateComponent<SetCanvasBounds> ().panel = safeAreaRect;
 
 				foreach (var child in cachedChildren) {
 					child.SetParent (newObj.transform, false);

@@ -268,50 +268,50 @@ public static class SteppyLiveTune
     /// </summary>
     static void SetupCustomProfiles()
     {
-        LiveTuneSettings origDefault = new LiveTuneSettings();
-        origDefault.Shadow_Quality = "None";
-        origDefault.Resolution_Scale = 0.5f;
-        origDefault.Particle_Throttle = 0.6f;
+        LiveTuneSettings lowSettings = new LiveTuneSettings();
+        lowSettings.Shadow_Quality = "None";
+        lowSettings.Resolution_Scale = 0.5f;
+        lowSettings.Particle_Throttle = 0.6f;
         // Zero disables environment particles entirely in the lowest preset.
-        origDefault.Particle_Throttle_Environment = 0;
-        origDefault.LOD_Range = "All";
-        origDefault.Level_Prop_Throttle = 0.0f;
-        origDefault.Foreground_Cars = false;
-        origDefault.Sound_Variance_Throttle = 0.6f;
-        origDefault.Gif_Recording = false;
-        origDefault.Physics_Solver_Iterations = 20;
-        origDefault.Dithered_Cuttout = false;
-        CustomProfiles[0] = origDefault;
-
-
-        LiveTuneSettings currSettings = new LiveTuneSettings();
-        currSettings.Shadow_Quality = "Low";
-        currSettings.Resolution_Scale = 0.75f;
-        currSettings.Particle_Throttle = 0.8f;
-        currSettings.Particle_Throttle_Environment = 0.5f;
-        currSettings.LOD_Range = "Mid";
-        currSettings.Level_Prop_Throttle = 0.5f;
-        currSettings.Foreground_Cars = true;
-        currSettings.Sound_Variance_Throttle = 0.8f;
-        currSettings.Gif_Recording = true;
-        currSettings.Physics_Solver_Iterations = 25;
-        currSettings.Dithered_Cuttout = true;
-        CustomProfiles[1] = currSettings;
+        lowSettings.Particle_Throttle_Environment = 0;
+        lowSettings.LOD_Range = "All";
+        lowSettings.Level_Prop_Throttle = 0.0f;
+        lowSettings.Foreground_Cars = false;
+        lowSettings.Sound_Variance_Throttle = 0.6f;
+        lowSettings.Gif_Recording = false;
+        lowSettings.Physics_Solver_Iterations = 20;
+        lowSettings.Dithered_Cuttout = false;
+        CustomProfiles[0] = lowSettings;
 
 
         LiveTuneSettings mediumSettings = new LiveTuneSettings();
-        mediumSettings.Shadow_Quality = "High";
-        mediumSettings.Resolution_Scale = 1;
-        mediumSettings.Particle_Throttle = 1.0f;
-        mediumSettings.Particle_Throttle_Environment = 1;
-        mediumSettings.LOD_Range = "Far";
-        mediumSettings.Level_Prop_Throttle = 1;
+        mediumSettings.Shadow_Quality = "Low";
+        mediumSettings.Resolution_Scale = 0.75f;
+        mediumSettings.Particle_Throttle = 0.8f;
+        mediumSettings.Particle_Throttle_Environment = 0.5f;
+        mediumSettings.LOD_Range = "Mid";
+        mediumSettings.Level_Prop_Throttle = 0.5f;
         mediumSettings.Foreground_Cars = true;
-        mediumSettings.Sound_Variance_Throttle = 1;
+        mediumSettings.Sound_Variance_Throttle = 0.8f;
         mediumSettings.Gif_Recording = true;
-        mediumSettings.Physics_Solver_Iterations = 30;
+        mediumSettings.Physics_Solver_Iterations = 25;
         mediumSettings.Dithered_Cuttout = true;
-        CustomProfiles[2] = mediumSettings;
+        CustomProfiles[1] = mediumSettings;
+
+
+        LiveTuneSettings highSettings = new LiveTuneSettings();
+        highSettings.Shadow_Quality = "High";
+        highSettings.Resolution_Scale = 1;
+        highSettings.Particle_Throttle = 1.0f;
+        highSettings.Particle_Throttle_Environment = 1;
+        highSettings.LOD_Range = "Far";
+        highSettings.Level_Prop_Throttle = 1;
+        highSettings.Foreground_Cars = true;
+        highSettings.Sound_Variance_Throttle = 1;
+        highSettings.Gif_Recording = true;
+        highSettings.Physics_Solver_Iterations = 30;
+        highSettings.Dithered_Cuttout = true;
+        CustomProfiles[2] = highSettings;
 
     }
 

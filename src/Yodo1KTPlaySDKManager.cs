@@ -213,23 +213,23 @@ public class Yodo1KTPlaySDKManager: MonoBehaviour
 			}
 			else if (remainderTypeID.StartsWith("character."))
 			{
-				foreach (CharacterProperties characters in GlobalReferences.Instance.characters)
+				foreach (CharacterProperties character in GlobalReferences.Instance.characters)
 				{
 					// The break below leaves only the inner loop, so every character whose base
 					// name is a prefix is still checked.
-					if (remainderTypeID.StartsWith(characters.baseProductName))
+					if (remainderTypeID.StartsWith(character.baseProductName))
 					{
 						// Index i is a slice bitmask, so index 0 is skipped. Example: i = 5
 						// (binary 101) unlocks slice types 0 and 2.
-						for (int i = 1; i < characters.lockedCombinationProductNames.Length; ++i)
+						for (int i = 1; i < character.lockedCombinationProductNames.Length; ++i)
 						{
-							if (remainderTypeID == characters.lockedCombinationProductNames[i])
+							if (remainderTypeID == character.lockedCombinationProductNames[i])
 							{
 								for (int j = 0; j < (int)CharacterSlice.Type.Count; ++j)
 								{
 									if ((i & (1 << j)) != 0x00)
 									{
-										CharacterSliceProperties sliceProperties = characters.GetPropertiesForSliceType((CharacterSlice.Type)j);
+										CharacterSliceProperties sliceProperties = character.GetPropertiesForSliceType((CharacterSlice.Type)j);
 										sliceProperties.unlockedValue.Value = -1;
 									}
 								}
