@@ -122,7 +122,7 @@ public class AdTests : IDisposable
 	[Fact]
 	public void MissionVideoDoublesTheStandsReward()
 	{
-		var game = Boot(AllVideoSlotsOn);
+		Boot(AllVideoSlotsOn);
 		var stand = MissionStand.ActiveInstance;
 		int reward = stand.rewardText.numberToInsert;
 		Commands.Run("press MissionStand.Open");

@@ -41,7 +41,7 @@ public class RunTests
 		float front = Math.Max(FootZ(biped.feet[0]), FootZ(biped.feet[1]));
 		Crack crack = null;
 		Commands.Run("hold");
-		RunUntil(() => FootZ(biped.endangeredFoot) > front && (crack = ground.CrackOverlapping(FootZ(biped.endangeredFoot), 0.25f)) != null && pick(crack));
+		RunUntil(() => FootZ(biped.endangeredFoot) > front && (crack = ground.CrackOverlapping(FootZ(biped.endangeredFoot), Game.Instance.movementProperties.footLength)) != null && pick(crack));
 		Commands.Run("release");
 		return crack;
 	}
@@ -155,8 +155,8 @@ public class RunTests
 		Assert.False(game.HasPlayerDied);
 		Assert.Equal(1, biped.numberOfRevives);
 		Assert.Equal(1, Inventory.Instance.RevivesUsed.Value);
-		Assert.Null(game.mainPlayerGround.CrackOverlapping(FootZ(biped.feet[0]), 0.25f));
-		Assert.Null(game.mainPlayerGround.CrackOverlapping(FootZ(biped.feet[1]), 0.25f));
+		Assert.Null(game.mainPlayerGround.CrackOverlapping(FootZ(biped.feet[0]), game.movementProperties.footLength));
+		Assert.Null(game.mainPlayerGround.CrackOverlapping(FootZ(biped.feet[1]), game.movementProperties.footLength));
 
 		// A standing player has nothing to revive.
 		Assert.False(biped.StartRevive());

@@ -31,15 +31,15 @@ namespace UnityEngine
 		public byte[] EncodeToPNG()
 		{
 			var data = new MemoryStream();
-			using (var z = new ZLibStream(data, CompressionLevel.Fastest, true))
+			using (var zlib = new ZLibStream(data, CompressionLevel.Fastest, true))
 			{
 				for (int y = height - 1; y >= 0; y--) // PNG rows run top down; Unity's y = 0 is the bottom row
 				{
-					z.WriteByte(0);
+					zlib.WriteByte(0);
 					for (int x = 0; x < width; x++)
 					{
 						Color32 c = pixels[y * width + x];
-						z.Write(new[] { c.r, c.g, c.b, c.a });
+						zlib.Write(new[] { c.r, c.g, c.b, c.a });
 					}
 				}
 			}
