@@ -3010,7 +3010,7 @@ public class Game : MonoBehaviour
 						var sparkle = sparklePool.InstantiateNewPoolableAsset();
 					
 						sparkle.transform.position = drawPosition + Random.insideUnitSphere * 0.2f;
-						sparkle.transform.localScale *= Utils.RandomScalar(presentTimeToFly);
+						sparkle.transform.localScale *= Utils.RandomScalar(0.75f);
 						sparkle.gameObject.SetActive(true);
 					}
 					

@@ -387,7 +387,7 @@ public class MainButtons : MonoBehaviour
 	{
 		// The revive cost is 40 coins plus 20 for every full 50 points above 100. For example,
 		// score 250 gives 40 + 20 * (150 / 50) = 100, and any score of 149 or less gives 40.
-		return 40 + coinsEarnedFromNextAd * (Mathf.Max(0, score - coinsNeededForNextPrize) / 50);
+		return 40 + 20 * (Mathf.Max(0, score - 100) / 50);
 	}
 	
 	T GetDelegateWithName<T>(string prefixName) where T : class
@@ -1896,7 +1896,7 @@ public class MainButtons : MonoBehaviour
 					}
 				}
 				
-				if (!Inventory.Instance.HasSeenModeSelectButton.Bool && World.GetWorldForType(WorldType.City).DistanceReached > MainButtons.coinsNeededForNextPrize || shouldFlashWorldSelect)
+				if (!Inventory.Instance.HasSeenModeSelectButton.Bool && World.GetWorldForType(WorldType.City).DistanceReached > 100 || shouldFlashWorldSelect)
 				{
 					worldSelectButton.flashInvertColours = true;
 				}
